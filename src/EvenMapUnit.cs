@@ -81,4 +81,8 @@ public partial class EvenMapUnit : MonoBehaviour
             MAP.MapRefresh();
         }
     }
+    public void ConvertMousePos(out Vector3 v)
+    {
+        v = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+    }
 }
