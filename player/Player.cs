@@ -51,7 +51,8 @@ public static class Player
         }
         catch (Exception e)
         {
-            Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e));
+            Exception cause = e is TargetInvocationException ? e.InnerException : e;
+            Console.WriteLine("error: " + cause.GetType().Name + ": " + cause.Message);
         }
     }
 
@@ -64,6 +65,8 @@ public static class Player
     {
         MonoBehaviour script = Script(target.Split('.')[0]);
         MethodInfo m = script.GetType().GetMethod(target.Split('.')[1]);
+        // The store calls the paid handlers (Fulfill, CloseAD..., ConchUnion); no button does.
+        if (script is IAPConfig && m.Name != "BuyFailed") throw new InvalidOperationException(m.Name + " is not a button's call");
         ParameterInfo[] p = m.GetParameters();
         object value = p.Length == 0 ? null
             : p[0].ParameterType == typeof(int) ? int.Parse(arg)
@@ -128,15 +131,14 @@ public static class Player
     static void Show(string filter)
     {
         GameObject map = Scenes.Get<MAP>()?.gameObject;
-        foreach (GameObject g in GameObject.all.Where(g => g.activeInHierarchy && FullName(g).Contains(filter)))
+        foreach (GameObject g in GameObject.all.Where(g => g.activeInHierarchy && !g.name.StartsWith("#") && FullName(g).Contains(filter)))
         {
-            Transform up = g.transform.parent, upUp = up?.parent;
-            if (upUp != null && upUp.gameObject != map) continue;
-            var components = g.GetComponents().Concat(upUp == null ? new Component[0] : Enumerable.Range(0, g.transform.childCount)
-                .Select(g.transform.GetChild).Where(c => c.gameObject.activeSelf).SelectMany(c => c.gameObject.GetComponents()));
-            string parts = string.Join(" ", components.Select(Describe).Where(s => s != null));
-            if (up != null) parts += " at " + (Vector2)Camera.main.WorldToScreenPoint(g.transform.position);
-            if (parts != "") Console.WriteLine(FullName(g) + ": " + parts);
+            var parts = Enumerable.Range(0, g.transform.childCount).Select(g.transform.GetChild).Where(c => c.name.StartsWith("#") && c.gameObject.activeSelf)
+                .SelectMany(c => c.gameObject.GetComponents()).Concat(g.GetComponents()).Select(Describe).Where(s => s != null).ToList();
+            Transform root = g.transform;
+            while (root.parent != null) root = root.parent;
+            if (root.gameObject == map && root != g.transform) parts.Add("at " + (Vector2)Camera.main.WorldToScreenPoint(g.transform.position));
+            if (parts.Count > 0) Console.WriteLine(FullName(g) + ": " + string.Join(" ", parts));
         }
     }
 

@@ -139,11 +139,11 @@ public static class Scenes
         return go;
     }
 
-    /// <summary>A prefab: an object outside the scene with one child per given component (null: an empty child).</summary>
+    /// <summary>A prefab: an object outside the scene with one child per given component (null: an empty child), named #index.</summary>
     static GameObject Prefab(string name, params Type[] children)
     {
         GameObject root = new GameObject(name);
-        for (int i = 0; i < children.Length; i++) Child(root, name + "." + i, children[i]);
+        for (int i = 0; i < children.Length; i++) Child(root, "#" + i, children[i]);
         GameObject.all.Remove(root);
         foreach (Transform c in root.transform.GetChildren()) GameObject.all.Remove(c.gameObject);
         return root;
