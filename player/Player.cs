@@ -138,7 +138,7 @@ public static class Player
             Transform root = g.transform;
             while (root.parent != null) root = root.parent;
             if (root.gameObject == map && root != g.transform) parts.Add("at " + (Vector2)Camera.main.WorldToScreenPoint(g.transform.position));
-            if (parts.Count > 0) Console.WriteLine(FullName(g) + ": " + string.Join(" ", parts));
+            Console.WriteLine(FullName(g) + (parts.Count > 0 ? ": " + string.Join(" ", parts) : ""));
         }
     }
 

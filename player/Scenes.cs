@@ -103,6 +103,10 @@ public static class Scenes
             map.go_mapUnit[i].transform.SetParent(map.transform);
         }
         gor.sp_rangeRader.transform.SetParent(map.transform);
+        // The sliders' value-changed calls, as the scene wires them.
+        GUIMapBuild build = Get<GUIMapBuild>();
+        build.slider_cityArmyMoveChoiceNumber.onValueChanged.AddListener(v => build.CityArmyMoveSliderNumber());
+        build.slider_TransportArmamet.onValueChanged.AddListener(v => build.CityArmyTransportSliderNumber());
 
         // Region art: one placeholder per Domain, on the global map and on the map tile that holds its cities.
         map.MapLand = new GameObject[48];

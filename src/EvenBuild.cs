@@ -200,7 +200,7 @@ public class EvenBuild : MonoBehaviour {
 				int irdp=Convert.ToInt32(GOR.g_sArmyRPower[GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal ("RLevel"))]);
 				int ifcp=Convert.ToInt32(GOR.g_sArmyFPower[GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal ("FLevel"))]);
 				int incp=Convert.ToInt32(GOR.g_sArmyNPower[GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal ("NLevel"))]);
-				int iscp=Convert.ToInt32(GOR.g_sArmyNPower[GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal ("SLevel"))]);
+				int iscp=Convert.ToInt32(GOR.g_sArmySPower[GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal ("SLevel"))]);
 				// Defence power is the sum of each unit count times the power for that unit type's
 				// level in the owning country.
 				GOR.iBeSelectArmyPower=GOR.iCityArmysNum*iacp+GOR.iCityArmorNum*irdp+GOR.iCityForcesNum*ifcp+GOR.iCityNavyNum *incp+GOR.iCitySubmarineNum*iscp;

@@ -101,6 +101,7 @@ public class MAP : MonoBehaviour{
         // Offset from view centre divided by 100 pixels per unit gives the world position.
         go_mapUnit[g].GetComponent<Transform>().position=new Vector3(vMO.x/100,vMO.y/100,0);    
         IniMapChildUnit(g);
+        LoadMapLand(g);
     }
     public void IniMapChildUnit(int u){                               
         int n = iMapUnit[u]/8;

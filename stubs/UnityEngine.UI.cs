@@ -1,6 +1,6 @@
-// Stand-in for Unity's UI package (UnityEngine.UI): the components the scripts read and set.
-using System;
+// Stand-in for Unity's UI package (UnityEngine.UI, with UnityEngine.Events): the components the scripts read and set.
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -34,7 +34,21 @@ namespace UnityEngine.UI
     {
         float current, max = 1;
         public float minValue;
-        public float value { get => current; set => current = Mathf.Clamp(value, minValue, max); }
+        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
+
+        /// <summary>Kept between minValue and maxValue; a change is told to the listeners.</summary>
+        public float value
+        {
+            get => current;
+            set
+            {
+                float clamped = Mathf.Clamp(value, minValue, max);
+                if (clamped == current) return;
+                current = clamped;
+                onValueChanged.Invoke(clamped);
+            }
+        }
+
         public float maxValue { get => max; set { max = value; this.value = current; } }
     }
 
@@ -50,18 +64,10 @@ namespace UnityEngine.UI
             public string text;
         }
 
-        public class DropdownEvent
-        {
-            readonly List<Action<int>> listeners = new List<Action<int>>();
-            public void AddListener(Action<int> call) => listeners.Add(call);
-            public void RemoveListener(Action<int> call) => listeners.Remove(call);
-            public void Invoke(int value) { foreach (Action<int> call in listeners.ToArray()) call(value); }
-        }
-
         int current;
         public List<OptionData> options = new List<OptionData>();
         public Text captionText = new Text();
-        public DropdownEvent onValueChanged = new DropdownEvent();
+        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
 
         /// <summary>Setting a new value shows that option in the caption and tells the listeners.</summary>
         public int value
@@ -82,5 +88,16 @@ namespace UnityEngine.UI
         {
             foreach (string t in texts) options.Add(new OptionData { text = t });
         }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public class UnityEvent<T>
+    {
+        readonly List<System.Action<T>> listeners = new List<System.Action<T>>();
+        public void AddListener(System.Action<T> call) => listeners.Add(call);
+        public void RemoveListener(System.Action<T> call) => listeners.Remove(call);
+        public void Invoke(T value) { foreach (System.Action<T> call in listeners.ToArray()) call(value); }
     }
 }

@@ -56,4 +56,13 @@ public abstract class GameTest : IDisposable
     }
 
     protected long Long(string sql) => Convert.ToInt64(Sql(sql));
+
+    protected float Float(string sql) => Convert.ToSingle(Sql(sql));
+
+    /// <summary>Puts an army on the map (as a turn would leave it) and returns its ID.</summary>
+    protected long Army(int country, string services, int number, float x, float y, int level = 1)
+    {
+        Sql("INSERT INTO MapArmy(CountryID,Services,Level,Number,x_axis,y_axis) VALUES (" + country + ",'" + services + "'," + level + "," + number + "," + x + "," + y + ")");
+        return Long("SELECT max(ID) FROM MapArmy");
+    }
 }
