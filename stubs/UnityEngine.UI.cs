@@ -33,16 +33,15 @@ namespace UnityEngine.UI
     public class Slider : MonoBehaviour
     {
         float current, max = 1;
-        public float minValue;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
-        /// <summary>Kept between minValue and maxValue; a change is told to the listeners.</summary>
+        /// <summary>Kept between 0 and maxValue; a change is told to the listeners.</summary>
         public float value
         {
             get => current;
             set
             {
-                float clamped = Mathf.Clamp(value, minValue, max);
+                float clamped = Mathf.Clamp(value, 0, max);
                 if (clamped == current) return;
                 current = clamped;
                 onValueChanged.Invoke(clamped);

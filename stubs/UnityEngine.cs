@@ -97,14 +97,14 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         static readonly List<KeyValuePair<float, Action>> queue = new List<KeyValuePair<float, Action>>();
-        public static float time { get; private set; }
+        static float now;
 
-        static void Schedule(float delay, Action action) => queue.Add(new KeyValuePair<float, Action>(time + delay, action));
+        static void Schedule(float delay, Action action) => queue.Add(new KeyValuePair<float, Action>(now + delay, action));
 
         /// <summary>Lets time pass, running the Invoke calls and coroutine steps that fall due, in order.</summary>
         public static void AdvanceTime(float seconds)
         {
-            float end = time + seconds;
+            float end = now + seconds;
             while (true)
             {
                 int next = -1;
@@ -113,10 +113,10 @@ namespace UnityEngine
                 if (next < 0) break;
                 KeyValuePair<float, Action> due = queue[next];
                 queue.RemoveAt(next);
-                time = due.Key;
+                now = due.Key;
                 due.Value();
             }
-            time = end;
+            now = end;
         }
 
         public static void ClearSchedule() => queue.Clear();
@@ -200,7 +200,6 @@ namespace UnityEngine
             Vector3 d = a - b;
             return (float)Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
         }
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 
     public struct Quaternion
@@ -226,7 +225,6 @@ namespace UnityEngine
         static System.Random random = new System.Random();
         public static void InitState(int seed) { random = new System.Random(seed); }
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
-        public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
     }
 
     public static class Debug

@@ -96,7 +96,7 @@ public class PanelTests : GameTest
         Run("set GUIAlliance.dropdown_country 1", "press GUIAlliance.CountryListSelect", "press GUIAlliance.ColoniesRenew");
         Assert.Equal("The country is restored as your colony.", Message);
         Assert.Equal(Long("SELECT count(*) FROM Map_source WHERE CountryID=" + lost), Long("SELECT count(*) FROM Map WHERE Recruit=1 AND CountryID=" + lost));
-        Assert.Equal(1, alliance.dropdown_country.options.Count);
+        Assert.Single(alliance.dropdown_country.options);
     }
 
     [Fact]
