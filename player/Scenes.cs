@@ -16,8 +16,10 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    static readonly Type[] startScripts = { typeof(IniStart), typeof(ISE), typeof(DataVerExe), typeof(SYS), typeof(IAPConfig), typeof(SetLanguage) };
-    static readonly Type[] notInMain = { typeof(IniStart), typeof(DataVerExe), typeof(IAPConfig), typeof(SetLanguage), typeof(SetLanguageDropdown), typeof(EvenBuild), typeof(EvenArmy), typeof(EvenMapUnit), typeof(EvenMapLand), typeof(GUIButtonImage) };
+    static readonly Type[] startOnly = { typeof(IniStart), typeof(DataVerExe), typeof(IAPConfig), typeof(SetLanguage) };
+    static readonly Type[] startScripts = startOnly.Concat(new[] { typeof(ISE), typeof(SYS) }).ToArray();
+    // Scripts that sit on prefabs, map tiles or other objects rather than on an object of their own.
+    static readonly Type[] placed = { typeof(SetLanguageDropdown), typeof(EvenBuild), typeof(EvenArmy), typeof(EvenMapUnit), typeof(EvenMapLand), typeof(GUIButtonImage) };
     // Fields the scripts set themselves while playing, and the ones built below by hand.
     static readonly string[] unset = { "goNewArmy", "goSelectObject", "goSelectArmy", "goNewCity", "textBeSelectArmyNum", "textBeSelectArmyLoass", "imageBeSelectCityFlag", "go_mapUnit", "MapLand" };
     static readonly string[] hiddenAtStart = { "sp_rangeRader", "goPtc_explode_01", "goColFullScreen", "btnHelpPoint", "goCountrySelect" };
@@ -59,7 +61,7 @@ public static class Scenes
         scripts.Clear();
         named.Clear();
         IEnumerable<Type> types = scene == "Start" ? startScripts : typeof(GOR).Assembly.GetTypes()
-            .Where(t => t.IsSubclassOf(typeof(MonoBehaviour)) && !notInMain.Contains(t));
+            .Where(t => t.IsSubclassOf(typeof(MonoBehaviour)) && !startOnly.Contains(t) && !placed.Contains(t));
         foreach (Type t in types) scripts[t] = (MonoBehaviour)new GameObject(t.Name).AddComponent(t);
         foreach (MonoBehaviour script in scripts.Values) Fill(script);
         if (scene == "Start")
@@ -132,7 +134,7 @@ public static class Scenes
         }
     }
 
-    static IEnumerable<Transform> GetChildren(this Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
+    public static IEnumerable<Transform> GetChildren(this Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
 
     static GameObject Child(GameObject parent, string name, Type component)
     {

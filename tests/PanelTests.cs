@@ -211,8 +211,3 @@ public class ShapesTests
         Assert.Equal("test", output.ToString().Trim());
     }
 }
-
-static class TransformExtensions
-{
-    public static System.Collections.Generic.IEnumerable<Transform> GetChildren(this Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
-}
