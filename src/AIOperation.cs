@@ -85,7 +85,11 @@ public class AIOperation : MonoBehaviour
             GOR.ISE.DBCN("UPDATE System SET Date=date(Date,'+1 month') where Type = '游戏时间'");
             GOR.ISE.db.Close();
             GOR.MAP.ReBuildMap();
-            GOR.IniMain.IniDataPlay();
+            GOR.SYS.GameStatus();
+            if (GOR.SYS.iGameStatus != 1)
+            {
+                GOR.IniMain.IniDataPlay();
+            }
             GOR.HistoryMain.ExeEven(GOR.text_playerDate.text);
             PlayerPrefs.SetInt("AIOptExeStatus", 0);
             GOR.MAP.ChkPlayerFreeArmy();

@@ -281,6 +281,10 @@ public class AIWar : MonoBehaviour
                     GOR.ISE.DBCN("UPDATE Country_update SET Enemy1 = "+ SECity +" Where CountryID ="+CouID);
                     Enemy1 = SECity;
                 }
+                if (Enemy1 == 0)
+                {
+                    continue;
+                }
 
                 // Handles each army of this nation already on the map. It either fights, if it is
                 // close enough to the target, or marches toward it.

@@ -58,10 +58,10 @@ public partial class EvenMapUnit : MonoBehaviour
             if(MAP.GOR.iMapMode!=0){
                 MAP.GOR.sp_rangeRader.transform.position=MAP.GOR.sp_rangeRader.transform.position - vM; 
             }
-            // Vertical pan does not wrap: fMapY is held inside 501..11787 and the tiles are
-            // snapped so the edge row stays put.
-            if(MAP.fMapY < 500){                                  
-                MAP.fMapY=501;                                  
+            // Vertical pan does not wrap: fMapY is held 501 scaled pixels inside the map's bottom and
+            // top edges and the tiles are snapped so the edge row stays put.
+            if(MAP.fMapY < 500/MAP.iScale){                                  
+                MAP.fMapY=501/MAP.iScale;                                  
                 for(int i=0;i<4;i++){
                     if(MAP.iMapUnit[i] != 999){
                         // Puts the tile centre 1024*iScale - 501 pixels above the view centre,
@@ -69,8 +69,8 @@ public partial class EvenMapUnit : MonoBehaviour
                         MAP.go_mapUnit[i].transform.position = new Vector3(MAP.go_mapUnit[i].transform.position.x,(1024 * MAP.iScale - 501) / 100 ,0);
                     }
                 } 
-            }else if(MAP.fMapY > 11788){
-                MAP.fMapY=11787;                                   
+            }else if(MAP.fMapY > 12288-500/MAP.iScale){
+                MAP.fMapY=12288-501/MAP.iScale;                                   
                 for(int i=0;i<4;i++){
                     if(MAP.iMapUnit[i] != 999){
                         MAP.go_mapUnit[i].transform.position = new Vector3(MAP.go_mapUnit[i].transform.position.x, - ((1024 * MAP.iScale - 501)) / 100 ,0);

@@ -219,7 +219,7 @@ public class GUIArmyAct : MonoBehaviour
                 {
                     GameObject go = GOR.MAP.go_mapUnit[i].transform.GetChild(j).gameObject;
 
-                    if (go.name != "Over" && Convert.ToInt32(go.name) == GOR.iSelectArmyID)
+                    if (go.name != "Over" && Convert.ToInt32(go.name) == GOR.iSelectArmyID && GOR.POL.poolArmyIcon.Contains(go))
                     {
                         go.SetActive(false);
 
@@ -272,7 +272,7 @@ public class GUIArmyAct : MonoBehaviour
                 {
                     goSelectArmy = GOR.MAP.go_mapUnit[i].transform.GetChild(j).gameObject;
 
-                    if (goSelectArmy.name != "Over" && Convert.ToInt32(goSelectArmy.name) == GOR.iSelectArmyID)
+                    if (goSelectArmy.name != "Over" && Convert.ToInt32(goSelectArmy.name) == GOR.iSelectArmyID && GOR.POL.poolArmyIcon.Contains(goSelectArmy))
                     {
                         // The attacker marker must be found before the database updates, because
                         // the delete or "Over" step below uses goSelectArmy.
@@ -431,7 +431,7 @@ public class GUIArmyAct : MonoBehaviour
                 {
                     goSelectArmy = GOR.MAP.go_mapUnit[i].transform.GetChild(j).gameObject;
 
-                    if (goSelectArmy.name != "Over" && Convert.ToInt32(goSelectArmy.name) == GOR.iSelectArmyID)
+                    if (goSelectArmy.name != "Over" && Convert.ToInt32(goSelectArmy.name) == GOR.iSelectArmyID && GOR.POL.poolArmyIcon.Contains(goSelectArmy))
                     {
                         goSelectArmy.transform.GetChild(0).GetComponent<TextMesh>().text = "-" + (long)x;
 
@@ -504,7 +504,7 @@ public class GUIArmyAct : MonoBehaviour
                 {
                     goSelectArmy = GOR.MAP.go_mapUnit[i].transform.GetChild(j).gameObject;
 
-                    if (goSelectArmy.name != "Over" && Convert.ToInt32(goSelectArmy.name) == GOR.iSelectArmyID)
+                    if (goSelectArmy.name != "Over" && Convert.ToInt32(goSelectArmy.name) == GOR.iSelectArmyID && GOR.POL.poolArmyIcon.Contains(goSelectArmy))
                     {
                         // If no child matches, goSelectArmy is left at the last child looked at.
                         break;

@@ -55,13 +55,16 @@ public class MapTests : GameTest
         Run("press MAP.IniMapPosPlayer");
         Assert.Equal(new[] { x, y, 3 }, new[] { map.fMapX, map.fMapY, map.iScale });
 
-        Sql("UPDATE Map SET x_axis=50,y_axis=550 WHERE CityID=" + capital);
+        Sql("UPDATE Map SET x_axis=50,y_axis=200 WHERE CityID=" + capital);
         long army = Army(15, "A", 100, 9000, 9000);
         Run("press SYS.LoadMain", "drag 960 540 1260 840");
         map = Scenes.Get<MAP>();
         Assert.Equal(16384 + 50 - 300 / 1.08f / 3, map.fMapX, 1);
-        Assert.Equal(501, map.fMapY);
+        Assert.Equal(501 / 3f, map.fMapY);
         Assert.Contains(map.iMapUnit, t => t % 8 == 7);
+        Run("drag 1900 540 100 540", "drag 1900 540 100 540", "drag 1900 540 100 540", "drag 1900 540 100 540");
+        Assert.Equal(2, map.iMapUnit.Count(t => t != 999));
+        Assert.Single(Enumerable.Range(0, 4).Where(i => map.iMapUnit[i] != 999).Select(i => System.Math.Round(map.go_mapUnit[i].transform.position.y, 3)).Distinct());
         Run("press MAP.IniArmyPosPlayer");
         Assert.Equal(new[] { 9000f, 9000f }, new[] { map.fMapX, map.fMapY });
     }
@@ -163,6 +166,18 @@ public class MapTests : GameTest
         Reload("click army " + full, "click city " + capital, "press GUIArmyAct.ExeClick");
         Assert.Equal("The city has no room for these troops.", Message);
         Assert.Equal(1, Long("SELECT count(*) FROM MapArmy WHERE ID=" + full));
+    }
+
+    [Fact]
+    public void ArmyOrdersTakeTheArmysIconNotTheCityOfItsNumber()
+    {
+        long a = Army(15, "A", 1000, x + 40, y);
+        Sql("DELETE FROM MapArmy WHERE ID=" + capital + "; UPDATE MapArmy SET ID=" + capital + " WHERE ID=" + a);
+        Reload("click army " + capital, "press GUIArmyAct.AmryStandby", "click city " + capital);
+        Assert.Contains(gor.POL.poolArmyIcon, icon => icon.name == "Over" && icon.activeInHierarchy);
+        Sql("UPDATE MapArmy SET Action=0");
+        Reload("click army " + capital, "click city " + capital, "press GUIArmyAct.ExeClick", "click city " + capital);
+        Assert.DoesNotContain(gor.POL.poolArmyIcon, icon => icon.name == capital.ToString() && icon.activeInHierarchy);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -46,6 +47,37 @@ public class TurnTests : GameTest
         Sql("DELETE FROM Country WHERE CountryID=" + player);
         Run("press AIOperation.Operation");
         Assert.True(gor.ui_gameOver.activeSelf);
+    }
+
+    [Fact]
+    public void ATurnThatLosesOrWinsTheGameEndsOnItsPanel()
+    {
+        NewGame();
+        int player = Scenes.Get<GOR>().iPlayerCountryID;
+        File.Copy(folder + "/Data2.db", folder + "/new.db");
+        long city = Long("SELECT CityID FROM Map WHERE CountryID=" + player + " LIMIT 1");
+        Sql("UPDATE Map SET CountryID=1 WHERE CityID!=" + city + "; UPDATE Country SET Alliance=0 WHERE CountryID=1");
+        Siege(1, city);
+        Assert.True(Scenes.Get<GOR>().ui_gameOver.activeSelf);
+        Run("press AIOperation.Operation", "wait 10");
+
+        File.Copy(folder + "/new.db", folder + "/Data2.db", true);
+        city = Long("SELECT CityID FROM Map WHERE CountryID=2 LIMIT 1");
+        Sql("UPDATE Country SET Alliance=1,Policy=0; UPDATE Map SET Alliance=1; UPDATE Map SET CountryID=1 WHERE CountryID=2 AND CityID!=" + city);
+        Sql("UPDATE Country SET Alliance=0 WHERE CountryID=2; UPDATE Country SET Policy=5 WHERE CountryID=3");
+        Siege(1, city);
+        Assert.True(Scenes.Get<GOR>().ui_gameWin.activeSelf);
+        Assert.Equal("2050 - 02", Scenes.Get<GOR>().text_playerDate.text);
+    }
+
+    /// <summary>Empties the city, sets the country at war with it beside it with an army, and ends a turn.</summary>
+    void Siege(int country, long city)
+    {
+        Sql("UPDATE Map SET Alliance=0,Capital=0,Recruit=0,Army=0,Armor=0,Forces=0,Navy=0,Submarine=0 WHERE CityID=" + city);
+        Sql("UPDATE Country SET Policy=5,Enemy1=" + city + ",Enemy2=0 WHERE CountryID=" + country + "; DELETE FROM MapArmy");
+        Sql("INSERT INTO MapArmy(CountryID,Services,Level,Number,x_axis,y_axis) SELECT " + country + ",'A',1,5000,x_axis+30,y_axis FROM Map WHERE CityID=" + city);
+        Run("press SYS.LoadMain", "press AIOperation.Operation", "wait 10");
+        Assert.Contains(",taken", Shown("SituationRow"));
     }
 
     [Fact]
