@@ -88,11 +88,13 @@ public static class Player
         else ((InputField)field).text = value;
     }
 
-    /// <summary>A tap on a city or army icon of the map.</summary>
+    /// <summary>A tap on a city or army icon or a land region of the map.</summary>
     static void Click(string kind, string id)
     {
-        foreach (GameObject g in GameObject.all.Where(g => g.activeInHierarchy && g.name == id && g.transform.childCount > 4).ToArray())
+        foreach (GameObject g in GameObject.all.Where(g => g.activeInHierarchy && g.name == id).ToArray())
         {
+            if (kind == "land" && g.GetComponent<EvenMapLand>() is EvenMapLand land) { land.OnMouseUp(); return; }
+            if (g.transform.childCount <= 4) continue;
             if (kind == "city" && g.transform.GetChild(2).GetComponent<EvenBuild>() is EvenBuild city) { city.OnMouseUp(); return; }
             if (kind == "army" && g.transform.GetChild(4).GetComponent<EvenArmy>() is EvenArmy army) { army.OnMouseUp(); return; }
         }

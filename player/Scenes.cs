@@ -67,6 +67,11 @@ public static class Scenes
         if (scene == "Start")
         {
             Get<IniStart>().dropdown_language.gameObject.AddComponent<SetLanguageDropdown>();
+            foreach (Dropdown setting in new[] { Get<IniStart>().dropdown_gameHelp, Get<IniStart>().dropdown_gameMusic })
+            {
+                setting.AddOptions(new List<string> { "Off", "On" });
+                setting.captionText.text = "Off";
+            }
             foreach (string id in products)
             {
                 IAPButton button = new GameObject("IAP " + id).AddComponent<IAPButton>();
@@ -105,6 +110,8 @@ public static class Scenes
             map.go_mapUnit[i].transform.SetParent(map.transform);
         }
         gor.sp_rangeRader.transform.SetParent(map.transform);
+        ToggleGroup shares = Get<GUIPolicy>().gameObject.AddComponent<ToggleGroup>();
+        foreach (Toggle toggle in Get<GUIPolicy>().toggle_playerRatio) toggle.group = shares;
         // The sliders' value-changed calls, as the scene wires them.
         GUIMapBuild build = Get<GUIMapBuild>();
         build.slider_cityArmyMoveChoiceNumber.onValueChanged.AddListener(v => build.CityArmyMoveSliderNumber());
@@ -130,7 +137,7 @@ public static class Scenes
                 map.MapLand[d.Value] = new GameObject("0");
                 map.MapLand[d.Value].SetActive(false);
             }
-            Child(map.MapLand[d.Value], d.Key.ToString(), typeof(SpriteRenderer));
+            Child(map.MapLand[d.Value], d.Key.ToString(), typeof(SpriteRenderer)).AddComponent<EvenMapLand>();
         }
     }
 

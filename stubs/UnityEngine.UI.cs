@@ -25,9 +25,27 @@ namespace UnityEngine.UI
         public Texture texture;
     }
 
+    public class ToggleGroup : MonoBehaviour
+    {
+    }
+
     public class Toggle : MonoBehaviour
     {
-        public bool isOn;
+        bool on;
+        public ToggleGroup group;
+
+        /// <summary>Going on turns the other toggles of its group off.</summary>
+        public bool isOn
+        {
+            get => on;
+            set
+            {
+                on = value;
+                if (!value || group == null) return;
+                foreach (GameObject g in GameObject.all)
+                    if (g.GetComponent<Toggle>() is Toggle other && other != this && other.group == group) other.on = false;
+            }
+        }
     }
 
     public class Slider : MonoBehaviour

@@ -37,7 +37,7 @@ public class PanelTests : GameTest
         Run("press GUIPolicy.MenuSwitch 0", "set GUIPolicy.toggle_playerRatio[4] on", "press GUIPolicy.GDPToggleSelect 4");
         Assert.Equal("Only 20% of tax is left: lower another share first.", Message);
         Assert.Equal(10, Long("SELECT LGDP FROM Country WHERE CountryID=15"));
-        Assert.True(policy.toggle_playerRatio[1].isOn);
+        Assert.Equal(new[] { false, true, false, false, false }, policy.toggle_playerRatio.Select(t => t.isOn));
         Sql("UPDATE Map SET Business=50,Recruit=0 WHERE CountryID=15");
         Run("press GUIPolicy.IniCount");
         Assert.Equal("+" + Long("SELECT count(*) FROM Map WHERE CountryID=15") * 50 * 20 * 0.2, policy.text_playerIncome.text);
@@ -185,6 +185,14 @@ public class PanelTests : GameTest
         Run("press EditGameCity.DataCountryAdd");
         Assert.Equal(1, Long("SELECT count(*) FROM Country_Source WHERE CountryN0='1' AND Status='正常'"));
     }
+
+    [Fact]
+    public void LandTapIsLogged()
+    {
+        output.GetStringBuilder().Clear();
+        Run("click land " + Long("SELECT Domain FROM Map WHERE Capital=1 AND CountryID=15"));
+        Assert.Equal("test", output.ToString().Trim());
+    }
 }
 
 public class ShapesTests
@@ -198,16 +206,5 @@ public class ShapesTests
         button.Awake();
         Assert.True(button.IsRaycastLocationValid(new Vector2(1, 1), Camera.main));
         Assert.False(button.IsRaycastLocationValid(new Vector2(3, 3), Camera.main));
-    }
-
-    [Fact]
-    public void LandTapIsLogged()
-    {
-        var output = new System.IO.StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(output);
-        new GameObject().AddComponent<EvenMapLand>().OnMouseUp();
-        System.Console.SetOut(console);
-        Assert.Equal("test", output.ToString().Trim());
     }
 }

@@ -13,7 +13,7 @@ public class StartTests : GameTest
     {
         IniStart start = Scenes.Get<IniStart>();
         Assert.True(File.Exists(folder + "/Data2.db"));
-        Assert.Equal(1, start.dropdown_gameMusic.value);
+        Assert.Equal(new[] { "Off", "On" }, new[] { start.dropdown_gameHelp.captionText.text, start.dropdown_gameMusic.captionText.text });
         Assert.True(start.BGM.isPlaying);
         Assert.False(start.goBtn_continuance.activeSelf);
         Assert.False(start.ui_ADBuyedPermanent1.activeSelf);
