@@ -68,10 +68,7 @@ public static class Scenes
         {
             Get<IniStart>().dropdown_language.gameObject.AddComponent<SetLanguageDropdown>();
             foreach (Dropdown setting in new[] { Get<IniStart>().dropdown_gameHelp, Get<IniStart>().dropdown_gameMusic })
-            {
                 setting.AddOptions(new List<string> { "Off", "On" });
-                setting.captionText.text = "Off";
-            }
             foreach (string id in products)
             {
                 IAPButton button = new GameObject("IAP " + id).AddComponent<IAPButton>();

@@ -94,16 +94,20 @@ namespace UnityEngine.UI
             {
                 if (value == current) return;
                 current = value;
-                captionText.text = value >= 0 && value < options.Count ? options[value].text : "";
+                RefreshShownValue();
                 onValueChanged.Invoke(value);
             }
         }
 
+        void RefreshShownValue() => captionText.text = current >= 0 && current < options.Count ? options[current].text : "";
+
         public void ClearOptions() => options.Clear();
 
+        /// <summary>Adds the options and shows the current one in the caption.</summary>
         public void AddOptions(List<string> texts)
         {
             foreach (string t in texts) options.Add(new OptionData { text = t });
+            RefreshShownValue();
         }
     }
 }
