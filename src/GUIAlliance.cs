@@ -26,8 +26,7 @@ public class GUIAlliance : MonoBehaviour
 
     /// <summary>
     /// Lists alliance IDs 1 to 8 that have at least one member country, packing them into the first
-    /// free UI slots. Only five slots exist, so a sixth alliance with members would overrun the
-    /// arrays.
+    /// free UI slots. Only five slots exist, so the first five such alliances are listed.
     /// </summary>
     public void ShowAlliance()
     {
@@ -38,7 +37,7 @@ public class GUIAlliance : MonoBehaviour
             goAlliances[i].SetActive(false);
         }
         // The database is opened and closed on each pass, so every ID lookup stands alone.
-        for (int i = 1; i < 9; i++)
+        for (int i = 1; i < 9 && iNum < 5; i++)
         {
             GOR.ISE.db.Open();
             GOR.ISE.DBCR("SELECT Alliance FROM Country where Alliance=" + i + " limit 1");

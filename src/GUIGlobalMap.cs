@@ -147,8 +147,8 @@ public class GUIGlobalMap : MonoBehaviour
         {
             int iCountrys = 0;
             // Alliances are numbered 1 to 8. Only those that still have a member nation take a
-            // slot, in ID order.
-            for (int i = 1; i < 9; i++)
+            // slot, in ID order, up to the five slots.
+            for (int i = 1; i < 9 && iCountrys < 5; i++)
             {
                 GOR.ISE.DBCR("SELECT Alliance FROM Country where Alliance="+i+" limit 1");
                 if (GOR.ISE.dbReader.Read())

@@ -17,6 +17,8 @@ public class ISE : MonoBehaviour{
 	public System.Object sqlObj;
 	
 	public void DBConnection(){		
+		// Floats are written into the SQL text, so they take a decimal point whatever the device's locale.
+		System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		// Only builds the connection; it is not opened here.
 		db = new SqliteConnection("Data Source="+Application.persistentDataPath+"/Data2.db");	
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Mono.Data.Sqlite;
 using UnityEngine;
@@ -10,6 +11,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     readonly TextWriter console = Console.Out;
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
     protected readonly StringWriter output = new StringWriter();
     protected readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
@@ -23,6 +25,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        CultureInfo.CurrentCulture = culture;
         Directory.Delete(folder, true);
     }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -106,7 +107,8 @@ public class MapTests : GameTest
     [Fact]
     public void DeployChecksTheChoiceTheRangeAndTheRoom()
     {
-        Run("click city " + capital, "press GUIMapBuild.CityArmyMoveChoice", "set GUIMapBuild.slider_cityArmyMoveChoiceNumber 0", "press GUIMapBuild.CityArmyMoveRangeRaderShow");
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Reload("click city " + capital, "press GUIMapBuild.CityArmyMoveChoice", "set GUIMapBuild.slider_cityArmyMoveChoiceNumber 0", "press GUIMapBuild.CityArmyMoveRangeRaderShow");
         Assert.Equal("No troops chosen.", Message);
         Run("set GUIMapBuild.slider_cityArmyMoveChoiceNumber 2000", "press GUIMapBuild.CityArmyMoveRangeRaderShow", "dblclick 1400 540");
         Assert.Equal("Out of range.", Message);

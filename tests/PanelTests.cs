@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -82,6 +83,9 @@ public class PanelTests : GameTest
         PlayerPrefs.SetInt("PlayerCredit", 0);
         Run("press GUIAlliance.AllianceJoin 0");
         Assert.Equal("No credit left: no alliance will take you.", Message);
+        Sql("UPDATE Country SET Alliance=CountryID%8+1");
+        Run("press GUIAlliance.ShowAlliance");
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, alliance.iAlliance);
     }
 
     [Fact]
@@ -129,6 +133,9 @@ public class PanelTests : GameTest
         Run("press GUIGlobalMap.DomainTypeChange 1", "press GUIGlobalMap.ShowGlobalDomain", "wait 1");
         Assert.Equal(global.colorAlliance[2], region.color);
         Assert.Equal("Allied Powers", global.text_countryName[0].text);
+        Sql("UPDATE Country SET Alliance=CountryID%8+1");
+        Run("press GUIGlobalMap.ShowGlobalDomain", "wait 1");
+        Assert.Equal("Free Trade Bloc", global.text_countryName[4].text);
     }
 
     [Fact]
@@ -168,6 +175,8 @@ public class PanelTests : GameTest
     [Fact]
     public void EditorAddsCitiesAndCountries()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Reload();
         Run("press SYS.GSetTrue EditGameCity", "dblclick 1000 600");
         EditGameCity editor = Scenes.Get<EditGameCity>();
         Assert.Equal(editor.mux + "," + editor.muy, editor.Bld_Pos.text);
