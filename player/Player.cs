@@ -103,13 +103,18 @@ public static class Player
 
     static EvenMapUnit Tile() => Scenes.Get<MAP>().go_mapUnit[0].GetComponent<EvenMapUnit>();
 
+    /// <summary>One finger pressed on the map, moved over two frames, then held still for one.</summary>
     static void Drag(float[] p)
     {
         Input.touches = new Touch[0];
         Input.mousePosition = new Vector3(p[0], p[1], 0);
-        Tile().OnMouseDown();
-        Input.mousePosition = new Vector3(p[2], p[3], 0);
-        Tile().OnMouseDrag();
+        EvenMapUnit tile = Tile();
+        tile.OnMouseDown();
+        foreach (float f in new[] { 0.5f, 1, 1 })
+        {
+            Input.mousePosition = new Vector3(p[0] + (p[2] - p[0]) * f, p[1] + (p[3] - p[1]) * f, 0);
+            tile.OnMouseDrag();
+        }
     }
 
     /// <summary>Two fingers that move apart (out, zoom in) or together (in, zoom out), then lift.</summary>

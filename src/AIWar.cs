@@ -241,15 +241,15 @@ public class AIWar : MonoBehaviour
                     // alliance, and keeps the closest pair's target.
                     GOR.ISE.DBCR2("SELECT CityID,x_axis,y_axis FROM Map_update where CountryID= " + CouID);
                     SECity = 0;
+                    // 16500 is the search radius. A hostile city this far away or farther is
+                    // never chosen. If nothing is closer, SECity stays 0 and Enemy1 is saved
+                    // as 0.
+                    float cL = 16500;
 
                     while (GOR.ISE.dbReader2.Read())
                     {
                         float cx_axis = GOR.ISE.dbReader2.GetFloat(GOR.ISE.dbReader2.GetOrdinal("x_axis"));
                         float cy_axis = GOR.ISE.dbReader2.GetFloat(GOR.ISE.dbReader2.GetOrdinal("y_axis"));
-                        // 16500 is the search radius. A hostile city this far away or farther is
-                        // never chosen. If nothing is closer, SECity stays 0 and Enemy1 is saved
-                        // as 0.
-                        float cL = 16500;
                         Vector3 World_Pos1 = new Vector3(cx_axis, cy_axis, 0);
                         if (CAlliance == 0)
                         {
@@ -410,18 +410,18 @@ public class AIWar : MonoBehaviour
                             {
                                 GOR.ISE.DBCN("UPDATE MapArmy_update SET Number = Number-" + (long)AAA + " Where ID =" + DTID);
                             }
+                            ArmyNumber -= (int)Math.Min((long)AAA, ArmyNumber);
                         }
 
-                         // The capture test compares EEA with Army + Armor + Forces + Navy.
-                         // Submarines are not counted.
+                         // The capture test compares EEA with the whole garrison.
                          if (EEA != 0)
                         {
-                            if (EEA >= ecaa + ecar + ecaf +ecan)
+                            if (EEA >= Total)
                             {
                                 // On capture the city takes the attacker's owner and alliance,
                                 // stops being a capital and gets Recruit = 1. The garrison columns
                                 // named here are set to zero.
-                                GOR.ISE.DBCN("UPDATE Map_update SET Alliance="+iAlliance+",Capital=0,CountryID = " + CouID + ",Army = 0,Forces = 0,Navy = 0,Submarine=0,Recruit=1 Where CityID = " + Enemy1);
+                                GOR.ISE.DBCN("UPDATE Map_update SET Alliance="+iAlliance+",Capital=0,CountryID = " + CouID + ",Army = 0,Armor = 0,Forces = 0,Navy = 0,Submarine=0,Recruit=1 Where CityID = " + Enemy1);
                                 
                                 // When the attacker's CountryN0 is 'Walker', the captured city
                                 // then gets Alliance 0, Capital 3 and Recruit 0.
@@ -439,8 +439,8 @@ public class AIWar : MonoBehaviour
                                     GOR.ISE.DBCN(" DELETE FROM Country_update Where CountryID =" + ECouID);
                                     GOR.ISE.DBCN(" DELETE FROM MapArmy_update Where CountryID =" + ECouID);
                                 }
-                                // The surviving attacking army joins the captured city's garrison
-                                // in its own service column. Its map row is then removed.
+                                // What is left of the attacking army joins the captured city's
+                                // garrison in its own service column. Its map row is then removed.
                                 switch (AS)
                                 {
                                     case "A":

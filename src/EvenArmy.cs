@@ -163,16 +163,20 @@ public class EvenArmy : MonoBehaviour {
 
 		GOR.vBeSelectArmy = new Vector3 (xAxisB, yAxisB, 0);
 
-		// A second copy of the target is shifted one map width left, so a target across the wrap
-		// seam still counts as in range.
+		// Copies of the target are shifted one map width left and right, so a target across the
+		// wrap seam still counts as in range.
 		Vector3 vBeSelectArmyLeft = new Vector3 (GOR.vBeSelectArmy.x - 16384, GOR.vBeSelectArmy.y, 0);
+
+		Vector3 vBeSelectArmyRight = new Vector3 (GOR.vBeSelectArmy.x + 16384, GOR.vBeSelectArmy.y, 0);
 		
 		// Distances are divided by 100 before being compared with g_fRadeRange.
 		float fDistance = Vector3.Distance ( GOR.vSelectArmy , GOR.vBeSelectArmy ) / 100;
 
 		float fDistanceLeft = Vector3.Distance ( GOR.vSelectArmy , vBeSelectArmyLeft ) / 100;
 
-		if (fDistance > GOR.g_fRadeRange && fDistanceLeft > GOR.g_fRadeRange) {//算距離
+		float fDistanceRight = Vector3.Distance ( GOR.vSelectArmy , vBeSelectArmyRight ) / 100;
+
+		if (fDistance > GOR.g_fRadeRange && fDistanceLeft > GOR.g_fRadeRange && fDistanceRight > GOR.g_fRadeRange) {//算距離
 			
 			GOR.btn_actEditDBlclickTrue.SetActive( false );
 			

@@ -159,12 +159,14 @@ public class EvenBuild : MonoBehaviour {
 		float fmy = GOR.ISE.dbReader.GetFloat (GOR.ISE.dbReader.GetOrdinal ("y_axis"));
 		GOR.vSelectCity=new Vector3 (fmx, fmy, 0f);
 		// The map wraps horizontally every 16384 units, so the distance is also measured to the
-		// city's copy one map-width to the left.
+		// city's copies one map-width to the left and to the right.
 		Vector3 vfix = new Vector3 (fmx-16384, fmy, 0f);
+		Vector3 vfix2 = new Vector3 (fmx+16384, fmy, 0f);
 		// Raw coordinates are divided by 100 to match the units of g_fRadeRange.
 		float fdiss = Vector3.Distance (GOR.vSelectCity, GOR.vSelectArmy)/100;
 		float fdis2 = Vector3.Distance (vfix, GOR.vSelectArmy)/100;
-		if (fdiss> GOR.g_fRadeRange&&fdis2> GOR.g_fRadeRange) {
+		float fdis3 = Vector3.Distance (vfix2, GOR.vSelectArmy)/100;
+		if (fdiss> GOR.g_fRadeRange&&fdis2> GOR.g_fRadeRange&&fdis3> GOR.g_fRadeRange) {
 			GOR.btn_actEditDBlclickTrue.SetActive (false);
 			GOR.text_msg.text = GOR.LangSystem.ArmyMNoWay [GOR.iL];
 			GOR.ui_msg.SetActive (true);

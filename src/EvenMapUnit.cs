@@ -44,9 +44,10 @@ public partial class EvenMapUnit : MonoBehaviour
             }
         }else{                                      
             ConvertMousePos(out vMousePos);
-            // Offset since the press in world units; fMapX/fMapY are in map pixels, hence *100 for
+            // Offset since the last frame in world units; fMapX/fMapY are in map pixels, hence *100 for
             // pixels-per-unit and /iScale to undo zoom.
             Vector3 vM =vMouseDownPos - vMousePos;
+            vMouseDownPos = vMousePos;
             MAP.fMapX=MAP.fMapX+vM.x*100/MAP.iScale;
             MAP.fMapY=MAP.fMapY+vM.y*100/MAP.iScale;
             for(int i=0;i<4;i++){

@@ -250,10 +250,10 @@ public class GUIArmyAct : MonoBehaviour
         StarAttackParticle(GOR.vSelectCity, GOR.goSelectObject.transform.parent.transform);
 
         // Random.Range with int arguments excludes 4, so the multiplier is 0 to 3; 0 means no
-        // loss, and the database branches below are skipped.
+        // loss, and the army has still acted this turn.
         double x = (GOR.iSelectArmyNum * ((double)GOR.iBeSelectArmyPower / GOR.iSelectArmyPower) / 10) * Random.Range(0, 4);
 
-        long iCityAll = GOR.iCityArmysNum + GOR.iCityForcesNum + GOR.iCityNavyNum;
+        long iCityAll = GOR.iCityArmysNum + GOR.iCityArmorNum + GOR.iCityForcesNum + GOR.iCityNavyNum + GOR.iCitySubmarineNum;
 
         double y = 1;
 
@@ -294,22 +294,19 @@ public class GUIArmyAct : MonoBehaviour
 
         GOR.ISE.db.Open();
 
-        if (x != 0)
+        if (x >= GOR.iSelectArmyNum)
         {
-            if (x >= GOR.iSelectArmyNum)
-            {
-                GOR.ISE.DBCN(" DELETE FROM MapArmy Where ID =" + GOR.iSelectArmyID);
+            GOR.ISE.DBCN(" DELETE FROM MapArmy Where ID =" + GOR.iSelectArmyID);
 
-                goSelectArmy.SetActive(false);
-            }
-            else
-            {
-                GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)x + " Where ID =" + GOR.iSelectArmyID);
+            goSelectArmy.SetActive(false);
+        }
+        else
+        {
+            GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)x + " Where ID =" + GOR.iSelectArmyID);
 
-                goSelectArmy.transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+            goSelectArmy.transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
 
-                goSelectArmy.name = "Over";
-            }
+            goSelectArmy.name = "Over";
         }
 
         if (y != 0)
@@ -318,7 +315,7 @@ public class GUIArmyAct : MonoBehaviour
             GOR.ISE.DBCN("UPDATE Country SET Policy=5,LGDP=10,AGDP=20,IGDP=20,BGDP=20  Where CountryID =" + GOR.iSelectCountryID);
 
             // Capture takes the attacker's alliance and clears every garrison column and Capital.
-            if (y >= GOR.iCityArmysNum + GOR.iCityForcesNum + GOR.iCityNavyNum)
+            if (y >= iCityAll)
             {
                 GOR.ISE.DBCS("SELECT Alliance FROM Country where CountryID =" + GOR.iPlayerCountryID);
                 int iNewAlliance = Convert.ToInt16(GOR.ISE.sqlObj);
@@ -453,22 +450,19 @@ public class GUIArmyAct : MonoBehaviour
 
         GOR.ISE.db.Open();
 
-        if (x != 0)
+        if (x >= GOR.iSelectArmyNum)
         {
-            if (x >= GOR.iSelectArmyNum)
-            {
-                GOR.ISE.DBCN(" DELETE FROM MapArmy Where ID =" + GOR.iSelectArmyID);
+            GOR.ISE.DBCN(" DELETE FROM MapArmy Where ID =" + GOR.iSelectArmyID);
 
-                goSelectArmy.SetActive(false);
-            }
-            else
-            {
-                GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)x + " Where ID =" + GOR.iSelectArmyID);
+            goSelectArmy.SetActive(false);
+        }
+        else
+        {
+            GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)x + " Where ID =" + GOR.iSelectArmyID);
 
-                goSelectArmy.transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+            goSelectArmy.transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
 
-                goSelectArmy.name = "Over";
-            }
+            goSelectArmy.name = "Over";
         }
 
         if (y != 0)

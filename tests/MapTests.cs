@@ -189,7 +189,14 @@ public class MapTests : GameTest
         long owner = Long("SELECT CountryID FROM Map WHERE CityID=" + city);
         float cx = Float("SELECT x_axis FROM Map WHERE CityID=" + city), cy = Float("SELECT y_axis FROM Map WHERE CityID=" + city);
         Sql("UPDATE Map SET CountryID=(SELECT min(CountryID) FROM Country WHERE CountryID NOT IN (15," + owner + ")) WHERE CountryID=" + owner + " AND CityID!=" + city);
-        Sql("UPDATE Map SET Army=40000,Armor=0,Forces=0,Navy=0,Submarine=10 WHERE CityID=" + city);
+        foreach (string column in new[] { "Armor", "Submarine" })
+        {
+            Sql("UPDATE Map SET Army=0,Armor=0,Submarine=0,Forces=0,Navy=0," + column + "=5000 WHERE CityID=" + city + "; DELETE FROM MapArmy");
+            long weak = Army(15, "A", 100, cx + 40, cy);
+            Reload("press MAP.IniArmyPosPlayer", "click army " + weak, "click city " + city, "press GUIArmyAct.ExeClick");
+            Assert.Equal(owner, Long("SELECT CountryID FROM Map WHERE CityID=" + city));
+        }
+        Sql("UPDATE Map SET Army=40000,Armor=0,Forces=0,Navy=0,Submarine=10 WHERE CityID=" + city + "; DELETE FROM MapArmy");
         Sql("UPDATE Country SET ALevel=1,NLevel=3,SLevel=3,Policy=1 WHERE CountryID=" + owner);
         long a = Army(15, "A", 100000, cx + 40, cy);
         bool war = false;
@@ -207,6 +214,23 @@ public class MapTests : GameTest
         Assert.Equal("The city is taken!", Message);
         Assert.Equal(0, Long("SELECT count(*) FROM Country WHERE CountryID=" + owner));
         Assert.Equal(0, Long("SELECT Army+Submarine FROM Map WHERE CityID=" + city));
+
+        Sql("UPDATE MapArmy SET Action=0; UPDATE Country SET Alliance=0 WHERE CountryID=15; UPDATE Map SET CountryID=(SELECT min(CountryID) FROM Country WHERE CountryID!=15) WHERE CityID=" + city);
+        Reload("press MAP.IniArmyPosPlayer", "click army " + a, "click city " + city, "press GUIArmyAct.ExeClick");
+        Assert.Equal("The city is taken!", Message);
+        Assert.Equal(1, Long("SELECT Action FROM MapArmy WHERE ID=" + a));
+    }
+
+    [Fact]
+    public void ArmiesReachCitiesAndArmiesAcrossTheMapSeam()
+    {
+        long city = Foreign(), enemy = Long("SELECT CountryID FROM Map WHERE CityID=" + city);
+        Sql("UPDATE Map SET x_axis=30,y_axis=3000 WHERE CityID=" + city + "; UPDATE Country SET Alliance=0 WHERE CountryID=15");
+        long a = Army(15, "A", 1000, 16340, 3000), e = Army((int)enemy, "A", 300, 20, 3050);
+        Reload("press MAP.IniArmyPosPlayer", "click army " + a, "click city " + city);
+        Assert.True(gor.btn_actEditClickTrue.activeSelf);
+        Run("click army " + a, "click army " + e);
+        Assert.Equal(e, gor.iBeSelectArmyID);
     }
 
     [Fact]

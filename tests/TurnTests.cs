@@ -81,6 +81,25 @@ public class TurnTests : GameTest
     }
 
     [Fact]
+    public void AComputerArmyTakesACityWithWhatIsLeftOfIt()
+    {
+        NewGame();
+        long city = Long("SELECT CityID FROM Map WHERE CountryID=2 LIMIT 1"), port = Long("SELECT CityID FROM Map WHERE CountryID=2 LIMIT 1 OFFSET 1");
+        Sql("UPDATE Map SET Capital=0,Recruit=0,Army=0,Armor=0,Forces=0,Navy=0,Submarine=0 WHERE CountryID=2; UPDATE Map SET Armor=20 WHERE CityID=" + city);
+        Sql("UPDATE Map SET Submarine=1000 WHERE CityID=" + port + "; UPDATE Country SET Policy=5,Enemy2=0,Alliance=0 WHERE CountryID IN (1,3); DELETE FROM MapArmy");
+        Sql("UPDATE Country SET Enemy1=" + city + " WHERE CountryID=1; UPDATE Country SET Enemy1=" + port + " WHERE CountryID=3");
+        Sql("INSERT INTO MapArmy(CountryID,Services,Level,Number,x_axis,y_axis) SELECT 1,'A',1,1000,x_axis+30,y_axis FROM Map WHERE CityID=" + city);
+        Sql("INSERT INTO MapArmy(CountryID,Services,Level,Number,x_axis,y_axis) SELECT 3,'A',1,100,x_axis+30,y_axis FROM Map WHERE CityID=" + port);
+        Army(1, "A", 10, 9000, 9000);
+        Army(3, "A", 10, 9000, 9100);
+        Run("press SYS.LoadMain", "press AIOperation.Operation", "wait 10");
+        Assert.Contains(",taken", Shown("SituationRow"));
+        Assert.Equal("1|0", Sql("SELECT CountryID||'|'||Armor FROM Map WHERE CityID=" + city));
+        Assert.InRange(Long("SELECT Army FROM Map WHERE CityID=" + city), 1, 999);
+        Assert.Equal(2, Long("SELECT CountryID FROM Map WHERE CityID=" + port));
+    }
+
+    [Fact]
     public void HistoryEventsShowAndAugust1914LocksPolicies()
     {
         NewGame();
