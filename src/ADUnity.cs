@@ -17,7 +17,7 @@ public class ADUnity : MonoBehaviour {
 
 	public void Showad(){
 
-		if (ADStatus == 0) {
+		if (ADStatus == 0 && Advertisement.isSupported) {
 			StartCoroutine (LogWhenUnityAdsIsInitialized ());
 		}
 

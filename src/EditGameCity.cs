@@ -164,11 +164,11 @@ public class EditGameCity : MonoBehaviour {
 
 		GOR.ISE.db.Close();
 		
-		}
-	
-		// Clearing the reference keeps the placed marker on screen, because the next double click
-		// has nothing to destroy. This happens even when validation fails.
+		// Clearing the reference keeps the saved city's marker on screen, because the next double
+		// click has nothing to destroy.
 		goNewCity = null;
+
+		}
 
 		}
 		

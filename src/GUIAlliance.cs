@@ -233,6 +233,8 @@ public class GUIAlliance : MonoBehaviour
             int tFLevel = GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal("FLevel"));
             int tNLevel = GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal("NLevel"));
             int tSLevel = GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal("SLevel"));
+            if (tALevel > 0)
+                tALevel--;
             if (tRLevel > 0)
                 tRLevel--;
             if (tFLevel > 0)
@@ -246,7 +248,7 @@ public class GUIAlliance : MonoBehaviour
             // did originally.
             GOR.ISE.DBCR("SELECT * FROM Country_Source where CountryID=" + iSelectCountryID);
             GOR.ISE.dbReader.Read();
-            string n0 = GOR.ISE.dbReader["CountryN0"].ToString().Replace("'", "''");
+            string n0 = GOR.ISE.dbReader["CountryN0"].ToString();
             string n1 = GOR.ISE.dbReader["CountryN1"].ToString().Replace("'", "''");
             string n2 = GOR.ISE.dbReader["CountryN2"].ToString().Replace("'", "''");
             string n3 = GOR.ISE.dbReader["CountryN3"].ToString().Replace("'", "''");
