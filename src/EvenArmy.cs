@@ -202,7 +202,7 @@ public class EvenArmy : MonoBehaviour {
 			if ( iBCountryAlliance != iplayerAlliance || iplayerAlliance == 0 ){
 			GOR.iBeSelectArmyID = System.Convert.ToInt16(transform.parent.name);
 			
-			GOR.sBeSelectArmyServices = (string) GOR.ISE.dbReader["Services"].ToString();
+			GOR.sBeSelectArmyServices = GOR.ISE.dbReader["Services"].ToString();
 			
 			GOR.iBeSelectArmyNum = GOR.ISE.dbReader.GetInt32(GOR.ISE.dbReader.GetOrdinal("Number"));
 			

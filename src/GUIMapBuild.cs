@@ -145,8 +145,8 @@ public class GUIMapBuild : MonoBehaviour
 
         // Both the slider and iSelectArmyNum start at the full count q, so the default selection
         // is every unit of the branch.
-        slider_cityArmyMoveChoiceNumber.maxValue = (float)q;
-        slider_cityArmyMoveChoiceNumber.value = (float)q;
+        slider_cityArmyMoveChoiceNumber.maxValue = q;
+        slider_cityArmyMoveChoiceNumber.value = q;
         iSelectArmyNum = q;
         text_cityArmyMoveChoiceNumber.text = GOR.LangSystem.Number[GOR.iL] + "：" + q;
 
@@ -274,8 +274,8 @@ public class GUIMapBuild : MonoBehaviour
 
         // Starts the move selection with the Army count. MenuSwitch(0) below then sets these
         // values again, including the text that was zeroed just before it.
-        slider_cityArmyMoveChoiceNumber.maxValue = (float)GOR.iCityArmysNum;
-        slider_cityArmyMoveChoiceNumber.value = (float)GOR.iCityArmysNum;
+        slider_cityArmyMoveChoiceNumber.maxValue = GOR.iCityArmysNum;
+        slider_cityArmyMoveChoiceNumber.value = GOR.iCityArmysNum;
         iSelectArmyNum = GOR.iCityArmysNum;
         text_cityArmyMoveChoiceNumber.text = GOR.LangSystem.Number[GOR.iL] + "：" + GOR.iCityArmysNum;
 

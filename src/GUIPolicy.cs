@@ -118,7 +118,7 @@ public class GUIPolicy : MonoBehaviour
 
         // ii stays 0 if the country row is missing, which would make the tax 100%.
         iPlayerRRatio = 100 - ii;
-        iTax = (double)iPlayerRRatio * 0.01;
+        iTax = iPlayerRRatio * 0.01;
         // Only cities without conscription count. For example Business 120 at 30% gives +720.
         text_playerIncome.text = "+" + (iMapBusiness * 20 * iTax);
 

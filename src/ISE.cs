@@ -30,35 +30,35 @@ public class ISE : MonoBehaviour{
 	public void SqlCopy(string d, string f){ 
 		db.Open();
 		sqlStr= " DELETE FROM " +d;
-		dbCmd = new SqliteCommand(sqlStr, (SqliteConnection) db);
+		dbCmd = new SqliteCommand(sqlStr, db);
 		dbCmd.ExecuteNonQuery();
 		sqlStr= " INSERT INTO " +d +	" SELECT * FROM " +f;
-	    dbCmd = new SqliteCommand(sqlStr, (SqliteConnection) db);
+	    dbCmd = new SqliteCommand(sqlStr, db);
 		dbCmd.ExecuteNonQuery();
 		db.Close();
 	}
 	public void DBCR(string s){        							
-        dbCmd = new SqliteCommand(s, (SqliteConnection) db); 
+        dbCmd = new SqliteCommand(s, db); 
         dbReader = dbCmd.ExecuteReader();              
 	}
 	public void DBCR2(string s){         							
-        dbCmd2 = new SqliteCommand(s, (SqliteConnection) db); 
+        dbCmd2 = new SqliteCommand(s, db); 
         dbReader2 = dbCmd2.ExecuteReader();              
 	}
 	public void DBCR3(string s){         							
-        dbCmd3 = new SqliteCommand(s, (SqliteConnection) db); 
+        dbCmd3 = new SqliteCommand(s, db); 
         dbReader3 = dbCmd3.ExecuteReader();              
 	}
 	public void DBCR4(string s){         							
-        dbCmd4 = new SqliteCommand(s, (SqliteConnection) db); 
+        dbCmd4 = new SqliteCommand(s, db); 
         dbReader4 = dbCmd4.ExecuteReader();              
 	}
 	public void DBCN(string s){         							
-        dbCmd = new SqliteCommand(s, (SqliteConnection) db); 
+        dbCmd = new SqliteCommand(s, db); 
         dbCmd.ExecuteNonQuery();              
 	}
 	public void DBCS(string s){         							
-        dbCmd = new SqliteCommand(s, (SqliteConnection) db); 
+        dbCmd = new SqliteCommand(s, db); 
         // Result is left in sqlObj for the caller; each DBCS call overwrites it.
         sqlObj = dbCmd.ExecuteScalar();             
 	}
