@@ -41,11 +41,9 @@ public class AIOperation : MonoBehaviour
     //观察显示时间
     private IEnumerator OptOver()
     {
-        int count = 0;
         for (int AIn = 0; AIn < sCountryName.Length; AIn++)
         {
             GOR.text_msgPolicyInfo.text = sCountryName[AIn];
-            count++;
             yield return new WaitForSeconds(0.12f);
         }
         // This loop ends only after OptDoneUpdata sets AIStatus to 1.

@@ -25,8 +25,7 @@ public class GUIArmyAct : MonoBehaviour
         {
             case 1:
                 {
-                    string sBuildServices = GOR.sSelectArmyServices;
-                    sBuildServices = GOR.SYS.sGetServices(0, sBuildServices);
+                    string sBuildServices = GOR.SYS.sGetServices(0, GOR.sSelectArmyServices);
                     if (sBuildServices != "Transport")
                     {
                         // The troops leave the city column first and then reappear as a MapArmy

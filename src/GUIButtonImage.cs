@@ -18,15 +18,6 @@ public class GUIButtonImage : Image
 
     public override bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
     {
-        bool PointInsideCollider;
-        if (ccollider.OverlapPoint(screenPoint))
-        {
-            PointInsideCollider = true;
-        }
-        else 
-        {
-            PointInsideCollider = false;
-        }
-        return PointInsideCollider;
+        return ccollider.OverlapPoint(screenPoint);
     }
 }

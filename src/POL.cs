@@ -9,20 +9,15 @@ public class POL : MonoBehaviour{
     /// a new clone and returns its index.
     /// </summary>
     public int iGetPoolNum(List<GameObject> poolGo,GameObject goPre){
-		int iTemp=0;
 		for(int i=0;i<poolGo.Count;i++){
             if(poolGo[i].activeInHierarchy==false){
-                iTemp=1;
                 poolGo[i].SetActive(true);
                 return i;
             }
         }
-        if(iTemp==0){
-            GameObject clone=Instantiate(goPre);
-            poolGo.Add(clone);
-            return (poolGo.Count-1);
-        }
-        return 0;
+        GameObject clone=Instantiate(goPre);
+        poolGo.Add(clone);
+        return (poolGo.Count-1);
     }
     /// <summary>
     /// Cursor-based reuse: activates the item at index or clones a new one, then advances index;
