@@ -280,7 +280,7 @@ public class GUIMapBuild : MonoBehaviour
         text_cityArmyMoveChoiceNumber.text = GOR.LangSystem.Number[GOR.iL] + "：" + GOR.iCityArmysNum;
 
         text_cityArmyChoeceName.text = text_cityArmamentName.text;
-        text_cityArmamentLevel.text = text_cityArmamentLevel.text;
+        text_cityArmyChoeceLevel.text = text_cityArmamentLevel.text;
         img_choiceArmament.sprite = img_armament.sprite;
         text_cityArmyChoecePower.text = "Power：0";
         text_cityArmyMoveChoiceNumber.text = GOR.LangSystem.Number[GOR.iL] + "：0";
