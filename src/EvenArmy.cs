@@ -190,7 +190,7 @@ public class EvenArmy : MonoBehaviour {
 
 		GOR.ISE.DBCS ("SELECT Alliance FROM Country where CountryID=" + GOR.iPlayerCountryID );
 
-		int iplayerAlliance = System.Convert.ToInt16 (GOR.ISE.sqlObj);
+		int iPlayerAlliance = System.Convert.ToInt16 (GOR.ISE.sqlObj);
 
 		GOR.ISE.DBCS ("SELECT Alliance FROM Country where CountryID=" + CountryID );
 
@@ -199,7 +199,7 @@ public class EvenArmy : MonoBehaviour {
 		if ( CountryID != GOR.iPlayerCountryID )	{
 			// Alliance 0 means no alliance, so such a country is always a valid target, even if
 			// the target shares 0.
-			if ( iBCountryAlliance != iplayerAlliance || iplayerAlliance == 0 ){
+			if ( iBCountryAlliance != iPlayerAlliance || iPlayerAlliance == 0 ){
 			GOR.iBeSelectArmyID = System.Convert.ToInt16(transform.parent.name);
 			
 			GOR.sBeSelectArmyServices = GOR.ISE.dbReader["Services"].ToString();

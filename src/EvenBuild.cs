@@ -56,37 +56,37 @@ public class EvenBuild : MonoBehaviour {
 			GOR.iSelectCountryID = GOR.ISE.dbReader.GetInt32 (GOR.ISE.dbReader.GetOrdinal ("CountryID"));
 			GOR.GUIMapBuild.img_cityFlag.sprite = GOR.img_allFlag [GOR.iSelectCountryID];
 			GOR.GUIMapBuild.text_cityName.text = GOR.ISE.dbReader ["CityName"+GOR.iL].ToString();
-			int temp1=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Livelihood"));
-			GOR.GUIMapBuild.text_cityLivelihood.text = GOR.LangSystem.Livelihood [GOR.iL]+temp1;
+			int iLivelihood=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Livelihood"));
+			GOR.GUIMapBuild.text_cityLivelihood.text = GOR.LangSystem.Livelihood [GOR.iL]+iLivelihood;
 			// Sliders are normalised on a 0 to 1000 scale, e.g. Livelihood 250 gives 0.25; values
 			// above 1000 pin the slider at full.
-			GOR.GUIMapBuild.slider_cityData [0].value=temp1/1000f;
-			int temp2=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Agriculture"));
-			GOR.GUIMapBuild.ia=temp2;
-			GOR.GUIMapBuild.text_cityAgriculture.text = GOR.LangSystem.Agriculture [GOR.iL]+temp2;
-			GOR.GUIMapBuild.slider_cityData [1].value=temp2/1000f;
-			int temp3=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Industry"));
-			GOR.GUIMapBuild.ii=temp3;
-			GOR.GUIMapBuild.text_cityIndustry.text = GOR.LangSystem.Industry [GOR.iL]+temp3;
-			GOR.GUIMapBuild.slider_cityData [2].value=temp3/1000f;
-			int temp4=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Business"));
-			GOR.GUIMapBuild.text_cityBusiness.text = GOR.LangSystem.Business [GOR.iL]+temp4;
-			GOR.GUIMapBuild.slider_cityData [3].value=temp4/1000f;
+			GOR.GUIMapBuild.slider_cityData [0].value=iLivelihood/1000f;
+			int iAgriculture=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Agriculture"));
+			GOR.GUIMapBuild.ia=iAgriculture;
+			GOR.GUIMapBuild.text_cityAgriculture.text = GOR.LangSystem.Agriculture [GOR.iL]+iAgriculture;
+			GOR.GUIMapBuild.slider_cityData [1].value=iAgriculture/1000f;
+			int iIndustry=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Industry"));
+			GOR.GUIMapBuild.ii=iIndustry;
+			GOR.GUIMapBuild.text_cityIndustry.text = GOR.LangSystem.Industry [GOR.iL]+iIndustry;
+			GOR.GUIMapBuild.slider_cityData [2].value=iIndustry/1000f;
+			int iBusiness=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Business"));
+			GOR.GUIMapBuild.text_cityBusiness.text = GOR.LangSystem.Business [GOR.iL]+iBusiness;
+			GOR.GUIMapBuild.slider_cityData [3].value=iBusiness/1000f;
 			// A nonzero Recruit means the city is recruiting, which for the player's own city
 			// shows zero income and the toggle on.
-			int temp5=GOR.ISE.dbReader.GetInt32(GOR.ISE.dbReader.GetOrdinal ("Recruit"));
-			int temp6=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Alliance"));
-			if(temp6!=0){
+			int iRecruit=GOR.ISE.dbReader.GetInt32(GOR.ISE.dbReader.GetOrdinal ("Recruit"));
+			int iAlliance=GOR.ISE.dbReader.GetInt16 (GOR.ISE.dbReader.GetOrdinal ("Alliance"));
+			if(iAlliance!=0){
 				GOR.GUIMapBuild.img_allianceFlag.color=new Color(1f,1f,1f,1f);
-				GOR.GUIMapBuild.img_allianceFlag.sprite= GOR.img_allianceFlag[temp6];
-				GOR.ISE.DBCS ("SELECT Name"+GOR.iL+" FROM Alliance where ID ="+temp6);
+				GOR.GUIMapBuild.img_allianceFlag.sprite= GOR.img_allianceFlag[iAlliance];
+				GOR.ISE.DBCS ("SELECT Name"+GOR.iL+" FROM Alliance where ID ="+iAlliance);
 				GOR.GUIMapBuild.text_allaince.text=Convert.ToString(GOR.ISE.sqlObj);
 			}
 			if (GOR.iSelectCountryID == GOR.iPlayerCountryID) {
-				if (temp5 == 0) {
+				if (iRecruit == 0) {
 					// Player income is Business times 20 times the policy ratio percent, e.g. 300
 					// * 20 * 50 * 0.01 = 3000.
-					GOR.GUIMapBuild.text_cityIncome.text = GOR.LangSystem.Income [GOR.iL] +"+"+(temp4 *20*GOR.GUIPolicy.iPlayerRRatio*0.01);
+					GOR.GUIMapBuild.text_cityIncome.text = GOR.LangSystem.Income [GOR.iL] +"+"+(iBusiness *20*GOR.GUIPolicy.iPlayerRRatio*0.01);
 					GOR.GUIMapBuild.toggle_cityRecruit.isOn = false;
 				} else {
 					GOR.GUIMapBuild.text_cityIncome.text = GOR.LangSystem.Income [GOR.iL]+0;
@@ -99,7 +99,7 @@ public class EvenBuild : MonoBehaviour {
 				GOR.GUIMapBuild.ui_cityOrder[3].SetActive (true);
 			} else {
 				// Other countries' income uses a fixed 30 percent, e.g. Business 300 gives 1800.
-				GOR.GUIMapBuild.text_cityIncome.text = GOR.LangSystem.Income [GOR.iL] +"+"+(temp4 *20*0.3);
+				GOR.GUIMapBuild.text_cityIncome.text = GOR.LangSystem.Income [GOR.iL] +"+"+(iBusiness *20*0.3);
 				GOR.GUIMapBuild.ui_cityRecruit.SetActive (false);
 				GOR.GUIMapBuild.ui_cityOrder[0].SetActive (true);
 				GOR.GUIMapBuild.ui_cityOrder[1].SetActive (false);
@@ -113,10 +113,10 @@ public class EvenBuild : MonoBehaviour {
 			GOR.iCitySubmarineNum= GOR.ISE.dbReader.GetInt32(GOR.ISE.dbReader.GetOrdinal ("Submarine"));
 
 			GOR.iSelectArmyCityID = Convert.ToInt16(transform.parent.name);
-			String inDusID = GOR.ISE.dbReader ["Place"].ToString ();
+			String sPlace = GOR.ISE.dbReader ["Place"].ToString ();
 			// Place "1" with no navy or submarines hides the port logo and the naval service
 			// menus; any other place, or a city holding ships, shows them.
-			if (inDusID == "1" && GOR.iCityNavyNum == 0 && GOR.iCitySubmarineNum == 0) {
+			if (sPlace == "1" && GOR.iCityNavyNum == 0 && GOR.iCitySubmarineNum == 0) {
 				GOR.GUIMapBuild.goLogoPort.SetActive (false);
 				GOR.GUIMapBuild.goServicesMenu[0].SetActive (false);
 				GOR.GUIMapBuild.goServicesMenu[1].SetActive (false);
@@ -125,7 +125,7 @@ public class EvenBuild : MonoBehaviour {
 				GOR.GUIMapBuild.goServicesMenu[0].SetActive (true);
 				GOR.GUIMapBuild.goServicesMenu[1].SetActive (true);
 			}
-			GOR.ISE.DBCS ("SELECT L" + GOR.iL + " FROM TraText where Name = 'Place" +inDusID +"'");
+			GOR.ISE.DBCS ("SELECT L" + GOR.iL + " FROM TraText where Name = 'Place" +sPlace +"'");
 			GOR.GUIMapBuild.text_cityType.text=Convert.ToString(GOR.ISE.sqlObj);
 			// dbReader still points at the Map row here, so Type must be read before the Country
 			// query below replaces the reader.
@@ -175,15 +175,15 @@ public class EvenBuild : MonoBehaviour {
 			GOR.ISE.DBCS ("SELECT CountryID FROM Map where CityID =" + GOR.iSelectCityID);
 			GOR.iSelectCountryID= Convert.ToInt16(GOR.ISE.sqlObj);
 			GOR.ISE.DBCS ("SELECT Alliance FROM Country where CountryID=" + GOR.iPlayerCountryID);
-			int temp1=Convert.ToInt16(GOR.ISE.sqlObj);
+			int iPlayerAlliance=Convert.ToInt16(GOR.ISE.sqlObj);
 			GOR.ISE.DBCS ("SELECT Alliance FROM Country where CountryID=" + GOR.iSelectCountryID);
-			int temp2=Convert.ToInt16(GOR.ISE.sqlObj);
+			int iBCountryAlliance=Convert.ToInt16(GOR.ISE.sqlObj);
 			if (GOR.iSelectCountryID == GOR.iPlayerCountryID) {
 				GOR.btn_actEditClickTrue.SetActive (true);
 				GOR.goColFullScreen.SetActive (true);
 				GOR.text_actEditClickTrue.text = GOR.LangSystem.Garrisoned [GOR.iL];
 				GOR.iArmyActType = 1;
-			} else if (temp1==0 || (temp1!=temp2)) {
+			} else if (iPlayerAlliance==0 || (iPlayerAlliance!=iBCountryAlliance)) {
 				GOR.btn_actEditClickTrue.SetActive (true);
 				GOR.goColFullScreen.SetActive (true);
 				GOR.text_actEditClickTrue.text = GOR.LangSystem.Attack [GOR.iL];
