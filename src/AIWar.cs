@@ -369,17 +369,17 @@ public class AIWar : MonoBehaviour
                         // 0, 1, 2 or 3 tenths of ArmyNumber, scaled by the defender/attacker
                         // strength ratio. Example: 100 units, EArmyATK 2000, ArmyATK 1000 gives
                         // 100 * 2 / 10 = 20, times 0 to 3, which is 0, 20, 40 or 60.
-                        double AAA = ArmyNumber*((double)EArmyATK / (double)ArmyATK) / 10.0 * UnityEngine.Random.Range(0, 4);
+                        double ArmyLoss = ArmyNumber*((double)EArmyATK / (double)ArmyATK) / 10.0 * UnityEngine.Random.Range(0, 4);
                         long Total = ecaa + ecar + ecaf + ecan + ecas;
-                        // An empty garrison keeps EEA at 1.0. That always meets the capture test
-                        // below, so an undefended city falls at once.
-                        double EEA = 1.0;
+                        // An empty garrison keeps EArmyLoss at 1.0. That always meets the capture
+                        // test below, so an undefended city falls at once.
+                        double EArmyLoss = 1.0;
                         if (Total != 0)
                         {
                             // Defender loss, built the same way from the garrison total. Example:
                             // Total 50, ArmyATK 1000, EArmyATK 2000 gives 50 * 0.5 / 10 = 2.5,
                             // times 0 to 3, which is 0, 2.5, 5 or 7.5.
-                            EEA = Total * ((double)ArmyATK / (double)EArmyATK) / 10.0 * UnityEngine.Random.Range(0, 4);
+                            EArmyLoss = Total * ((double)ArmyATK / (double)EArmyATK) / 10.0 * UnityEngine.Random.Range(0, 4);
                         }
 
 
@@ -400,23 +400,23 @@ public class AIWar : MonoBehaviour
 
                          // A roll of 0 costs the attacker nothing. A loss at or above the army
                          // size removes the army row.
-                         if (AAA != 0)
+                         if (ArmyLoss != 0)
                         {
-                            if(AAA>= ArmyNumber)
+                            if(ArmyLoss>= ArmyNumber)
                             {
                                 GOR.ISE.DBCN(" DELETE FROM MapArmy_update Where ID =" + DTID);
                             }
                             else
                             {
-                                GOR.ISE.DBCN("UPDATE MapArmy_update SET Number = Number-" + (long)AAA + " Where ID =" + DTID);
+                                GOR.ISE.DBCN("UPDATE MapArmy_update SET Number = Number-" + (long)ArmyLoss + " Where ID =" + DTID);
                             }
-                            ArmyNumber -= (int)Math.Min((long)AAA, ArmyNumber);
+                            ArmyNumber -= (int)Math.Min((long)ArmyLoss, ArmyNumber);
                         }
 
-                         // The capture test compares EEA with the whole garrison.
-                         if (EEA != 0)
+                         // The capture test compares EArmyLoss with the whole garrison.
+                         if (EArmyLoss != 0)
                         {
-                            if (EEA >= Total)
+                            if (EArmyLoss >= Total)
                             {
                                 // On capture the city takes the attacker's owner and alliance,
                                 // stops being a capital and gets Recruit = 1. The garrison columns
@@ -468,48 +468,48 @@ public class AIWar : MonoBehaviour
                             }
                             else
                             {
-                                // Without a capture, the same EEA is taken from each service
-                                // separately, and each count stops at zero. Example: EEA 7.5 with
-                                // Army 5 and Navy 20 leaves Army 0 and Navy 13.
-                                if(EEA >= ecaa)
+                                // Without a capture, the same EArmyLoss is taken from each service
+                                // separately, and each count stops at zero. Example: EArmyLoss 7.5
+                                // with Army 5 and Navy 20 leaves Army 0 and Navy 13.
+                                if(EArmyLoss >= ecaa)
                                 {
                                     GOR.ISE.DBCN("UPDATE Map_update SET Army = 0 Where  CityID = " + Enemy1);
                                 }
                                 else
                                 {
-                                    GOR.ISE.DBCN("UPDATE Map_update SET Army = Army-" + (long)EEA + " Where  CityID = " + Enemy1);
+                                    GOR.ISE.DBCN("UPDATE Map_update SET Army = Army-" + (long)EArmyLoss + " Where  CityID = " + Enemy1);
                                 }
-                                if (EEA >= ecar)
+                                if (EArmyLoss >= ecar)
                                 {
                                     GOR.ISE.DBCN("UPDATE Map_update SET Armor = 0 Where  CityID = " + Enemy1);
                                 }
                                 else
                                 {
-                                    GOR.ISE.DBCN("UPDATE Map_update SET Armor = Armor-" + (long)EEA + " Where  CityID = " + Enemy1);
+                                    GOR.ISE.DBCN("UPDATE Map_update SET Armor = Armor-" + (long)EArmyLoss + " Where  CityID = " + Enemy1);
                                 }
-                                if (EEA >= ecaf)
+                                if (EArmyLoss >= ecaf)
                                 {
                                     GOR.ISE.DBCN("UPDATE Map_update SET Forces = 0 Where  CityID = " + Enemy1);
                                 }
                                 else
                                 {
-                                    GOR.ISE.DBCN("UPDATE Map_update SET Forces = Forces-" + (long)EEA + " Where  CityID = " + Enemy1);
+                                    GOR.ISE.DBCN("UPDATE Map_update SET Forces = Forces-" + (long)EArmyLoss + " Where  CityID = " + Enemy1);
                                 }
-                                if (EEA >= ecan)
+                                if (EArmyLoss >= ecan)
                                 {
                                     GOR.ISE.DBCN("UPDATE Map_update SET Navy = 0 Where  CityID = " + Enemy1);
                                 }
                                 else
                                 {
-                                    GOR.ISE.DBCN("UPDATE Map_update SET Navy = Navy-" + (long)EEA + " Where  CityID = " + Enemy1);
+                                    GOR.ISE.DBCN("UPDATE Map_update SET Navy = Navy-" + (long)EArmyLoss + " Where  CityID = " + Enemy1);
                                 }
-                                if (EEA >= ecas)
+                                if (EArmyLoss >= ecas)
                                 {
                                     GOR.ISE.DBCN("UPDATE Map_update SET Submarine = 0 Where  CityID = " + Enemy1);
                                 }
                                 else
                                 {
-                                    GOR.ISE.DBCN("UPDATE Map_update SET Submarine = Submarine-" + (long)EEA + " Where  CityID = " + Enemy1);
+                                    GOR.ISE.DBCN("UPDATE Map_update SET Submarine = Submarine-" + (long)EArmyLoss + " Where  CityID = " + Enemy1);
                                 }
 
                                 // A non-player defender is set to Policy 5 and given the fixed

@@ -120,7 +120,7 @@ public class GUIArmyAct : MonoBehaviour
 
         string sCityEmptyServices = GOR.SYS.sGetServices(0, GOR.sSelectArmyServices);
 
-        int iCityID = 0;
+        int iStationedArmyNum = 0;
 
         // Other armies of the same service stationed in this city count toward capacity; SUM on no
         // rows returns NULL, which becomes an empty string and leaves the count at 0.
@@ -128,7 +128,7 @@ public class GUIArmyAct : MonoBehaviour
         string s = Convert.ToString(GOR.ISE.sqlObj);
         if (s != string.Empty)
         {
-            iCityID = Convert.ToInt32(s);
+            iStationedArmyNum = Convert.ToInt32(s);
         }
 
         // The cap is one billion units per service, which still fits in int.
@@ -147,7 +147,7 @@ public class GUIArmyAct : MonoBehaviour
         }
 
         // The sum is int arithmetic, so very large counts could wrap before the comparison.
-        if (iCityID + iCityEmptyOther + GOR.iSelectArmyNum > iCityEmptyMax)
+        if (iStationedArmyNum + iCityEmptyOther + GOR.iSelectArmyNum > iCityEmptyMax)
         {
             //无法驻防，因为城市里面已经没有位置了
             GOR.text_msg.text = GOR.LangSystem.CityArmyFull[GOR.iL];
@@ -246,21 +246,21 @@ public class GUIArmyAct : MonoBehaviour
     {
         int iCity = 0;
 
-        StarAttackParticle(GOR.vSelectCity, GOR.goSelectObject.transform.parent.transform);
+        StartAttackParticle(GOR.vSelectCity, GOR.goSelectObject.transform.parent.transform);
 
         // Random.Range with int arguments excludes 4, so the multiplier is 0 to 3; 0 means no
         // loss, and the army has still acted this turn.
-        double x = (GOR.iSelectArmyNum * ((double)GOR.iBeSelectArmyPower / GOR.iSelectArmyPower) / 10) * Random.Range(0, 4);
+        double dArmyLoss = (GOR.iSelectArmyNum * ((double)GOR.iBeSelectArmyPower / GOR.iSelectArmyPower) / 10) * Random.Range(0, 4);
 
         long iCityAll = GOR.iCityArmysNum + GOR.iCityArmorNum + GOR.iCityForcesNum + GOR.iCityNavyNum + GOR.iCitySubmarineNum;
 
-        double y = 1;
+        double dEnemyLoss = 1;
 
         // With an empty city the defender loss stays 1, which is at least the total of 0, so the
         // city is captured.
         if (iCityAll != 0)
         {
-            y = (iCityAll * ((double)GOR.iSelectArmyPower / GOR.iBeSelectArmyPower) / 10) * Random.Range(0, 4);
+            dEnemyLoss = (iCityAll * ((double)GOR.iSelectArmyPower / GOR.iBeSelectArmyPower) / 10) * Random.Range(0, 4);
         }
 
         for (int i = 0; i < 4; i++)
@@ -275,9 +275,9 @@ public class GUIArmyAct : MonoBehaviour
                     {
                         // The attacker marker must be found before the database updates, because
                         // the delete or "Over" step below uses goSelectArmy.
-                        goSelectArmy.transform.GetChild(0).GetComponent<TextMesh>().text = "-" + (long)x;
+                        goSelectArmy.transform.GetChild(0).GetComponent<TextMesh>().text = "-" + (long)dArmyLoss;
 
-                        goSelectArmy.transform.GetChild(3).GetComponent<TextMesh>().text = GOR.sSelectArmyServices + (GOR.iSelectArmyNum - (long)x) + "\n" + GOR.g_sArmyLevel[GOR.iSelectArmyLv];
+                        goSelectArmy.transform.GetChild(3).GetComponent<TextMesh>().text = GOR.sSelectArmyServices + (GOR.iSelectArmyNum - (long)dArmyLoss) + "\n" + GOR.g_sArmyLevel[GOR.iSelectArmyLv];
 
                         break;
                     }
@@ -287,13 +287,13 @@ public class GUIArmyAct : MonoBehaviour
             }
         }
 
-        GOR.textBeSelectArmyLoass.text = "-" + (long)y;
+        GOR.textBeSelectArmyLoass.text = "-" + (long)dEnemyLoss;
 
         Invoke("StopAttackParticle", 2);
 
         GOR.ISE.db.Open();
 
-        if (x >= GOR.iSelectArmyNum)
+        if (dArmyLoss >= GOR.iSelectArmyNum)
         {
             GOR.ISE.DBCN(" DELETE FROM MapArmy Where ID =" + GOR.iSelectArmyID);
 
@@ -301,20 +301,20 @@ public class GUIArmyAct : MonoBehaviour
         }
         else
         {
-            GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)x + " Where ID =" + GOR.iSelectArmyID);
+            GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)dArmyLoss + " Where ID =" + GOR.iSelectArmyID);
 
             goSelectArmy.transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
 
             goSelectArmy.name = "Over";
         }
 
-        if (y != 0)
+        if (dEnemyLoss != 0)
         {
             // Being attacked resets the defender country's policy and GDP fields to fixed values.
             GOR.ISE.DBCN("UPDATE Country SET Policy=5,LGDP=10,AGDP=20,IGDP=20,BGDP=20  Where CountryID =" + GOR.iSelectCountryID);
 
             // Capture takes the attacker's alliance and clears every garrison column and Capital.
-            if (y >= iCityAll)
+            if (dEnemyLoss >= iCityAll)
             {
                 GOR.ISE.DBCS("SELECT Alliance FROM Country where CountryID =" + GOR.iPlayerCountryID);
                 int iNewAlliance = Convert.ToInt16(GOR.ISE.sqlObj);
@@ -341,51 +341,51 @@ public class GUIArmyAct : MonoBehaviour
             }
             else
             {
-                // Each service loses the full y separately, so the total loss can be up to five
-                // times y.
-                if (y >= GOR.iCityArmysNum)
+                // Each service loses the full dEnemyLoss separately, so the total loss can be up to
+                // five times dEnemyLoss.
+                if (dEnemyLoss >= GOR.iCityArmysNum)
                 {
                     GOR.ISE.DBCN("UPDATE Map SET Army = 0 Where  CityID = " + GOR.iSelectCityID);
                 }
                 else
                 {
-                    GOR.ISE.DBCN("UPDATE Map SET Army = Army-" + ((long)y).ToString() + " Where  CityID = " + GOR.iSelectCityID);
+                    GOR.ISE.DBCN("UPDATE Map SET Army = Army-" + ((long)dEnemyLoss).ToString() + " Where  CityID = " + GOR.iSelectCityID);
                 }
 
-                if (y >= GOR.iCityArmorNum)
+                if (dEnemyLoss >= GOR.iCityArmorNum)
                 {
                     GOR.ISE.DBCN("UPDATE Map SET Armor = 0 Where  CityID = " + GOR.iSelectCityID);
                 }
                 else
                 {
-                    GOR.ISE.DBCN("UPDATE Map SET Armor = Armor-" + ((long)y).ToString() + " Where  CityID = " + GOR.iSelectCityID);
+                    GOR.ISE.DBCN("UPDATE Map SET Armor = Armor-" + ((long)dEnemyLoss).ToString() + " Where  CityID = " + GOR.iSelectCityID);
                 }
 
-                if (y >= GOR.iCityForcesNum)
+                if (dEnemyLoss >= GOR.iCityForcesNum)
                 {
                     GOR.ISE.DBCN("UPDATE Map SET Forces = 0 Where  CityID = " + GOR.iSelectCityID);
                 }
                 else
                 {
-                    GOR.ISE.DBCN("UPDATE Map SET Forces = Forces-" + ((long)y).ToString() + " Where  CityID = " + GOR.iSelectCityID);
+                    GOR.ISE.DBCN("UPDATE Map SET Forces = Forces-" + ((long)dEnemyLoss).ToString() + " Where  CityID = " + GOR.iSelectCityID);
                 }
 
-                if (y >= GOR.iCityNavyNum)
+                if (dEnemyLoss >= GOR.iCityNavyNum)
                 {
                     GOR.ISE.DBCN("UPDATE Map SET Navy = 0 Where  CityID = " + GOR.iSelectCityID);
                 }
                 else
                 {
-                    GOR.ISE.DBCN("UPDATE Map SET Navy = Navy-" + ((long)y).ToString() + " Where  CityID = " + GOR.iSelectCityID);
+                    GOR.ISE.DBCN("UPDATE Map SET Navy = Navy-" + ((long)dEnemyLoss).ToString() + " Where  CityID = " + GOR.iSelectCityID);
                 }
 
-                if (y >= GOR.iCitySubmarineNum)
+                if (dEnemyLoss >= GOR.iCitySubmarineNum)
                 {
                     GOR.ISE.DBCN("UPDATE Map SET Submarine = 0 Where  CityID = " + GOR.iSelectCityID);
                 }
                 else
                 {
-                    GOR.ISE.DBCN("UPDATE Map SET Submarine = Submarine-" + ((long)y).ToString() + " Where  CityID = " + GOR.iSelectCityID);
+                    GOR.ISE.DBCN("UPDATE Map SET Submarine = Submarine-" + ((long)dEnemyLoss).ToString() + " Where  CityID = " + GOR.iSelectCityID);
                 }
             }
         }
@@ -406,9 +406,9 @@ public class GUIArmyAct : MonoBehaviour
     /// </summary>
     public void ArmyAttackArmy()
     {
-        StarAttackParticle(GOR.vBeSelectArmy, GOR.goSelectObject.transform.parent.transform);
+        StartAttackParticle(GOR.vBeSelectArmy, GOR.goSelectObject.transform.parent.transform);
 
-        double x = (GOR.iSelectArmyNum * ((double)GOR.iBeSelectArmyPower / GOR.iSelectArmyPower) / 10) * Random.Range(0, 4);
+        double dArmyLoss = (GOR.iSelectArmyNum * ((double)GOR.iBeSelectArmyPower / GOR.iSelectArmyPower) / 10) * Random.Range(0, 4);
 
         // A defender of 0 is raised to 1 so its loss can still be compared and the delete can
         // trigger.
@@ -417,7 +417,7 @@ public class GUIArmyAct : MonoBehaviour
             GOR.iCityArmysNum = 1;
         }
 
-        double y = (GOR.iCityArmysNum * ((double)GOR.iSelectArmyPower / GOR.iBeSelectArmyPower) / 10) * Random.Range(0, 4);
+        double dEnemyLoss = (GOR.iCityArmysNum * ((double)GOR.iSelectArmyPower / GOR.iBeSelectArmyPower) / 10) * Random.Range(0, 4);
 
         for (int i = 0; i < 4; i++)
         {
@@ -429,9 +429,9 @@ public class GUIArmyAct : MonoBehaviour
 
                     if (goSelectArmy.name != "Over" && Convert.ToInt32(goSelectArmy.name) == GOR.iSelectArmyID && GOR.POL.poolArmyIcon.Contains(goSelectArmy))
                     {
-                        goSelectArmy.transform.GetChild(0).GetComponent<TextMesh>().text = "-" + (long)x;
+                        goSelectArmy.transform.GetChild(0).GetComponent<TextMesh>().text = "-" + (long)dArmyLoss;
 
-                        goSelectArmy.transform.GetChild(3).GetComponent<TextMesh>().text = GOR.sSelectArmyServices + (GOR.iSelectArmyNum - (long)x) + "\n" + GOR.g_sArmyLevel[GOR.iSelectArmyLv];
+                        goSelectArmy.transform.GetChild(3).GetComponent<TextMesh>().text = GOR.sSelectArmyServices + (GOR.iSelectArmyNum - (long)dArmyLoss) + "\n" + GOR.g_sArmyLevel[GOR.iSelectArmyLv];
 
                         break;
                     }
@@ -441,15 +441,15 @@ public class GUIArmyAct : MonoBehaviour
             }
         }
 
-        GOR.textBeSelectArmyLoass.text = "-" + (long)y;
+        GOR.textBeSelectArmyLoass.text = "-" + (long)dEnemyLoss;
 
-        GOR.textBeSelectArmyNum.text = GOR.sBeSelectArmyServices + (GOR.iBeSelectArmyNum - (long)y) + "\n" + GOR.g_sArmyLevel[GOR.iBeSelectArmyLv];
+        GOR.textBeSelectArmyNum.text = GOR.sBeSelectArmyServices + (GOR.iBeSelectArmyNum - (long)dEnemyLoss) + "\n" + GOR.g_sArmyLevel[GOR.iBeSelectArmyLv];
 
         Invoke("StopAttackParticle", 2);
 
         GOR.ISE.db.Open();
 
-        if (x >= GOR.iSelectArmyNum)
+        if (dArmyLoss >= GOR.iSelectArmyNum)
         {
             GOR.ISE.DBCN(" DELETE FROM MapArmy Where ID =" + GOR.iSelectArmyID);
 
@@ -457,16 +457,16 @@ public class GUIArmyAct : MonoBehaviour
         }
         else
         {
-            GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)x + " Where ID =" + GOR.iSelectArmyID);
+            GOR.ISE.DBCN("UPDATE MapArmy SET Action = 1, Number = Number-" + (long)dArmyLoss + " Where ID =" + GOR.iSelectArmyID);
 
             goSelectArmy.transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
 
             goSelectArmy.name = "Over";
         }
 
-        if (y != 0)
+        if (dEnemyLoss != 0)
         {
-            if (y >= GOR.iCityArmysNum)
+            if (dEnemyLoss >= GOR.iCityArmysNum)
             {
                 GOR.ISE.DBCN(" DELETE FROM MapArmy Where ID =" + GOR.iBeSelectArmyID);
 
@@ -474,7 +474,7 @@ public class GUIArmyAct : MonoBehaviour
             }
             else
             {
-                GOR.ISE.DBCN("UPDATE MapArmy SET Number = Number-" + (long)y + " Where ID =" + GOR.iBeSelectArmyID);
+                GOR.ISE.DBCN("UPDATE MapArmy SET Number = Number-" + (long)dEnemyLoss + " Where ID =" + GOR.iBeSelectArmyID);
             }
         }
 
@@ -528,7 +528,7 @@ public class GUIArmyAct : MonoBehaviour
     /// The explosion is placed halfway between attacker and target, scaled by the map scale, offset
     /// from the map origin, and divided by 100 to convert to world units.
     /// </summary>
-    public void StarAttackParticle(Vector3 vSelectObject, Transform vSelectMapUnit)
+    public void StartAttackParticle(Vector3 vSelectObject, Transform vSelectMapUnit)
     {
         float x = GOR.vSelectArmy.x + (vSelectObject.x - GOR.vSelectArmy.x) / 2;
         float y = GOR.vSelectArmy.y + (vSelectObject.y - GOR.vSelectArmy.y) / 2;
