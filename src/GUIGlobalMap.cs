@@ -101,8 +101,8 @@ public class GUIGlobalMap : MonoBehaviour
             else
             {
                 GOR.ISE.DBCS("SELECT Alliance FROM Map where Domain =" + sDomainName + " limit 1 ");
-                int iSeletO = System.Convert.ToInt16(GOR.ISE.sqlObj);
-                GOR.ISE.DBCR("SELECT CityID FROM Map where Domain =" + sDomainName + " and Alliance !=" + iSeletO + " limit 1");
+                int iAlliance = System.Convert.ToInt16(GOR.ISE.sqlObj);
+                GOR.ISE.DBCR("SELECT CityID FROM Map where Domain =" + sDomainName + " and Alliance !=" + iAlliance + " limit 1");
                 // sCountryID is always empty in this branch, so only a city with a different
                 // alliance makes the region neutral.
                 if(sCountryID == "0" || GOR.ISE.dbReader.Read())
@@ -113,7 +113,7 @@ public class GUIGlobalMap : MonoBehaviour
                 {
                     // The alliance number indexes colorAlliance directly, so the array must cover
                     // every stored alliance value, including 0.
-                    goGlobalDomain.transform.GetChild(i).GetComponent<Image>().color = colorAlliance[iSeletO];
+                    goGlobalDomain.transform.GetChild(i).GetComponent<Image>().color = colorAlliance[iAlliance];
                 }
             }
         }

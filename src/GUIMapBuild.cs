@@ -477,16 +477,16 @@ public class GUIMapBuild : MonoBehaviour
         else
         {
 
-            string sSerchServices = GOR.SYS.sGetServices(0, GOR.sSelectArmyServices);
+            string sSearchServices = GOR.SYS.sGetServices(0, GOR.sSelectArmyServices);
 
             // sGetServices returns "Forces" and "Navy" for some branches, but the Armament table
             // stores those as "Air Force" and "Warship".
-            if (sSerchServices == "Forces")     { sSerchServices = "Air Force";  }
-            else if (sSerchServices == "Navy")  { sSerchServices = "Warship";}
+            if (sSearchServices == "Forces")     { sSearchServices = "Air Force";  }
+            else if (sSearchServices == "Navy")  { sSearchServices = "Warship";}
 
             
             GOR.ISE.db.Open();
-            GOR.ISE.DBCS("SELECT ID FROM Armament where Services0='" + sSerchServices + "' and Level=" + GOR.iSelectArmyLv);
+            GOR.ISE.DBCS("SELECT ID FROM Armament where Services0='" + sSearchServices + "' and Level=" + GOR.iSelectArmyLv);
             GOR.iSelectArmamentID = Convert.ToInt16(GOR.ISE.sqlObj);
             GOR.ISE.db.Close();
 
@@ -497,7 +497,7 @@ public class GUIMapBuild : MonoBehaviour
             // converts map units to the radar's local units.
             GOR.sp_rangeRader.transform.localPosition = new Vector3(vOffset.x / 100f, vOffset.y / 100f, 0f);
 
-            GOR.SYS.IniRangeRader(sSerchServices);
+            GOR.SYS.IniRangeRader(sSearchServices);
 
             ui_cityArmyMoveChoice.SetActive(false);
             GOR.GUIMapBuild.ui_cityInfo.SetActive(false);

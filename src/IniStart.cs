@@ -220,11 +220,11 @@ public class IniStart : MonoBehaviour
 	/// <summary>
 	/// SetLAN
 	/// </summary>
-	/// <param name="x">The x coordinate.</param>
-	public void SetLAN(int x)
+	/// <param name="iLanguage">The language index.</param>
+	public void SetLAN(int iLanguage)
 	{
 		var lan =""; 
-		switch (x)
+		switch (iLanguage)
 		{			
 		case 0:
 			lan="English";

@@ -117,28 +117,28 @@ public class MAP : MonoBehaviour{
         // in no tile.
         GOR.ISE.DBCR("SELECT x_axis,y_axis,Place,CountryID,CityID,CityName"+GOR.iL+" FROM Map where "+ upperX + ">x_axis and x_axis>"+ lowerX + " and " + upperY +">y_axis and y_axis>"+ lowerY);		                    
         while(GOR.ISE.dbReader.Read()){
-            int bPlase=GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal("Place"));
+            int iPlace=GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal("Place"));
             float x_axis=GOR.ISE.dbReader.GetFloat(GOR.ISE.dbReader.GetOrdinal("x_axis"));
             float y_axis=GOR.ISE.dbReader.GetFloat(GOR.ISE.dbReader.GetOrdinal("y_axis"));
             int CountryID=GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal("CountryID"));
             string CityID=GOR.ISE.dbReader["CityID"].ToString();   
             string CityName=GOR.ISE.dbReader["CityName"+GOR.iL].ToString();   
             Vector3 vIcon=new Vector3(x_axis,y_axis,0);                   
-            Vector3 vIconOutVineCulPos=vIcon-vO;                          
-            int iTemp=GOR.POL.iGetPoolNum(GOR.POL.poolCityIcon,GOR.pre_spriteBuild);
+            Vector3 vIconOffset=vIcon-vO;                          
+            int ipool=GOR.POL.iGetPoolNum(GOR.POL.poolCityIcon,GOR.pre_spriteBuild);
             // Child 4 is shown for every Place value except 1.
-            if(bPlase==1){
-				GOR.POL.poolCityIcon[iTemp].transform.GetChild(4).gameObject.SetActive(false);
+            if(iPlace==1){
+				GOR.POL.poolCityIcon[ipool].transform.GetChild(4).gameObject.SetActive(false);
 			}else{
-				GOR.POL.poolCityIcon[iTemp].transform.GetChild(4).gameObject.SetActive(true);
+				GOR.POL.poolCityIcon[ipool].transform.GetChild(4).gameObject.SetActive(true);
 			}
-            GOR.POL.poolCityIcon[iTemp].transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = GOR.img_allFlag[CountryID]; 
-            GOR.POL.poolCityIcon[iTemp].transform.GetChild(3).GetComponent<TextMesh>().text = CityName;            
-            GOR.POL.poolCityIcon[iTemp].GetComponent<Transform>().SetParent(go_mapUnit[u].transform);
-            GOR.POL.poolCityIcon[iTemp].transform.localRotation = Quaternion.identity;                         
-            GOR.POL.poolCityIcon[iTemp].transform.localPosition = new Vector3(vIconOutVineCulPos.x/100,vIconOutVineCulPos.y/100,0);
-            GOR.POL.poolCityIcon[iTemp].transform.localScale=new Vector3(1,1,1);
-            GOR.POL.poolCityIcon[iTemp].name=CityID;
+            GOR.POL.poolCityIcon[ipool].transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = GOR.img_allFlag[CountryID]; 
+            GOR.POL.poolCityIcon[ipool].transform.GetChild(3).GetComponent<TextMesh>().text = CityName;            
+            GOR.POL.poolCityIcon[ipool].GetComponent<Transform>().SetParent(go_mapUnit[u].transform);
+            GOR.POL.poolCityIcon[ipool].transform.localRotation = Quaternion.identity;                         
+            GOR.POL.poolCityIcon[ipool].transform.localPosition = new Vector3(vIconOffset.x/100,vIconOffset.y/100,0);
+            GOR.POL.poolCityIcon[ipool].transform.localScale=new Vector3(1,1,1);
+            GOR.POL.poolCityIcon[ipool].name=CityID;
         }           
         GOR.ISE.DBCR("SELECT * FROM MapArmy where " + upperX + ">x_axis and x_axis>"+ lowerX + " and " + upperY +">y_axis and y_axis>"+ lowerY);		                    
         while(GOR.ISE.dbReader.Read()){
@@ -153,36 +153,36 @@ public class MAP : MonoBehaviour{
             // Action is read both as text and as a number; the text decides the name below, the
             // number the colour.
             int iAction = GOR.ISE.dbReader.GetInt16(GOR.ISE.dbReader.GetOrdinal("Action"));       
-            string sTemp=GOR.SYS.sGetServices(0,strArmyS);                      
+            string sSearchServices=GOR.SYS.sGetServices(0,strArmyS);                      
             // Maps service names to Armament.Services0 values, e.g. "Navy" to "Warship".
-            if(sTemp=="Forces"){
-                sTemp="Air Force";
-            }else if(sTemp=="Navy"){
-                sTemp="Warship";
+            if(sSearchServices=="Forces"){
+                sSearchServices="Air Force";
+            }else if(sSearchServices=="Navy"){
+                sSearchServices="Warship";
             } 
-            GOR.ISE.DBCS("SELECT ID FROM Armament where Services0=@services and Level="+iArmyLevel,"@services",sTemp);		  
+            GOR.ISE.DBCS("SELECT ID FROM Armament where Services0=@services and Level="+iArmyLevel,"@services",sSearchServices);		  
             // The armament ID found is used as the index into img_armament.
             int iArmament=System.Convert.ToInt16(GOR.ISE.sqlObj);
             Vector3 vIcon=new Vector3(x_axis,y_axis,0);                   
-            Vector3 vIconOutVineCulPos=vIcon-vO;                          
-            int iTemp=GOR.POL.iGetPoolNum(GOR.POL.poolArmyIcon,GOR.pre_spriteArmy);
-            GOR.POL.poolArmyIcon[iTemp].transform.GetChild(3).GetComponent<TextMesh>().text = (strArmyS+strArmyNumber+"\n"+GOR.g_sArmyLevel[iArmyLevel]);            
-            GOR.POL.poolArmyIcon[iTemp].transform.GetChild(2).GetComponent<SpriteRenderer>().sprite = GOR.img_allFlag[CountryID];         
-            GOR.POL.poolArmyIcon[iTemp].transform.GetChild(5).GetComponent<SpriteRenderer>().sprite = GOR.img_armament[iArmament];         
+            Vector3 vIconOffset=vIcon-vO;                          
+            int ipool=GOR.POL.iGetPoolNum(GOR.POL.poolArmyIcon,GOR.pre_spriteArmy);
+            GOR.POL.poolArmyIcon[ipool].transform.GetChild(3).GetComponent<TextMesh>().text = (strArmyS+strArmyNumber+"\n"+GOR.g_sArmyLevel[iArmyLevel]);            
+            GOR.POL.poolArmyIcon[ipool].transform.GetChild(2).GetComponent<SpriteRenderer>().sprite = GOR.img_allFlag[CountryID];         
+            GOR.POL.poolArmyIcon[ipool].transform.GetChild(5).GetComponent<SpriteRenderer>().sprite = GOR.img_armament[iArmament];         
             if(iAction==1){
-                GOR.POL.poolArmyIcon[iTemp].transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1,1,1,1);
+                GOR.POL.poolArmyIcon[ipool].transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(1,1,1,1);
             }else{
-                GOR.POL.poolArmyIcon[iTemp].transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(0,1,0,1);
+                GOR.POL.poolArmyIcon[ipool].transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color(0,1,0,1);
             }
-            GOR.POL.poolArmyIcon[iTemp].GetComponent<Transform>().SetParent(go_mapUnit[u].transform);
-            GOR.POL.poolArmyIcon[iTemp].transform.localRotation = Quaternion.identity;                         
-            GOR.POL.poolArmyIcon[iTemp].transform.localPosition = new Vector3(vIconOutVineCulPos.x/100,vIconOutVineCulPos.y/100,0);
-            GOR.POL.poolArmyIcon[iTemp].transform.localScale=new Vector3(1,1,1);
+            GOR.POL.poolArmyIcon[ipool].GetComponent<Transform>().SetParent(go_mapUnit[u].transform);
+            GOR.POL.poolArmyIcon[ipool].transform.localRotation = Quaternion.identity;                         
+            GOR.POL.poolArmyIcon[ipool].transform.localPosition = new Vector3(vIconOffset.x/100,vIconOffset.y/100,0);
+            GOR.POL.poolArmyIcon[ipool].transform.localScale=new Vector3(1,1,1);
             // Only idle armies keep their ID as name; busy ones are named "Over".
             if(strAction=="0"){
-                GOR.POL.poolArmyIcon[iTemp].name=strArmyN;
+                GOR.POL.poolArmyIcon[ipool].name=strArmyN;
             }else{
-                GOR.POL.poolArmyIcon[iTemp].name="Over";
+                GOR.POL.poolArmyIcon[ipool].name="Over";
             }
         }
         GOR.ISE.db.Close();         
