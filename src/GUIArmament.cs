@@ -112,8 +112,7 @@ public class GUIArmament : MonoBehaviour
         GOR.ISE.db.Open();
 
         GOR.ISE.DBCS("SELECT " + sSer + "Level FROM Country where CountryID =" + GOR.iPlayerCountryID);
-        // A level outside 0 to 5 would index past the level names used at 127 when the next level
-        // is shown.
+        // A level outside 0 to 5 would index past the level names when the next level is shown.
         iSerLevel = Convert.ToInt16(GOR.ISE.sqlObj);
 
         if (iSerLevel != 0)
