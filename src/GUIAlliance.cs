@@ -101,8 +101,8 @@ public class GUIAlliance : MonoBehaviour
         if (System.Convert.ToInt16(GOR.ISE.sqlObj) == 0)
         {
             GOR.ISE.db.Close();
-            int iMoney = PlayerPrefs.GetInt("PlayerCredit", 2);
-            if (iMoney > 0)
+            int iCredit = PlayerPrefs.GetInt("PlayerCredit", 2);
+            if (iCredit > 0)
             {
                 GOR.GUIMsgSelect.iAlliance = iAlliance[a];
                 GOR.GUIMsgSelect.e = 2;

@@ -58,7 +58,7 @@ public class GUIPolicy : MonoBehaviour
     /// </summary>
     public void IniCount()
     {
-        int ii = 0;
+        int iRatioSum = 0;
         GOR.ISE.db.Open();
         GOR.ISE.DBCR("SELECT LGDP,AGDP,IGDP,BGDP,Popular FROM Country where CountryID=" + GOR.iPlayerCountryID);
 
@@ -85,8 +85,8 @@ public class GUIPolicy : MonoBehaviour
             text_playerIndustryAdd.text = RatioConvertToAdd(iPlayerIRatio);
             text_playerBusinessAdd.text = RatioConvertToAdd(iPlayerBRatio);
 
-            ii = iPlayerPRatio + iPlayerARatio + iPlayerIRatio + iPlayerBRatio;
-            text_playerRemainRatio.text = (100 - ii) + "%";
+            iRatioSum = iPlayerPRatio + iPlayerARatio + iPlayerIRatio + iPlayerBRatio;
+            text_playerRemainRatio.text = (100 - iRatioSum) + "%";
 
         }
 
@@ -116,8 +116,8 @@ public class GUIPolicy : MonoBehaviour
         //收入公式: 商業勢力 x 20(常數) x 全國稅率(0%~40%)
         double iTax = 0;
 
-        // ii stays 0 if the country row is missing, which would make the tax 100%.
-        iPlayerRRatio = 100 - ii;
+        // iRatioSum stays 0 if the country row is missing, which would make the tax 100%.
+        iPlayerRRatio = 100 - iRatioSum;
         iTax = iPlayerRRatio * 0.01;
         // Only cities without conscription count. For example Business 120 at 30% gives +720.
         text_playerIncome.text = "+" + (iMapBusiness * 20 * iTax);
