@@ -59,25 +59,6 @@ public partial class EvenMapUnit : MonoBehaviour
             if(MAP.GOR.iMapMode!=0){
                 MAP.GOR.sp_rangeRader.transform.position=MAP.GOR.sp_rangeRader.transform.position - vM; 
             }
-            // Vertical pan does not wrap: fMapY is held 501 scaled pixels inside the map's bottom and
-            // top edges and the tiles are snapped so the edge row stays put.
-            if(MAP.fMapY < 500/MAP.iScale){                                  
-                MAP.fMapY=501/MAP.iScale;                                  
-                for(int i=0;i<4;i++){
-                    if(MAP.iMapUnit[i] != 999){
-                        // Puts the tile centre 1024*iScale - 501 pixels above the view centre,
-                        // i.e. the map's bottom edge just under the view.
-                        MAP.go_mapUnit[i].transform.position = new Vector3(MAP.go_mapUnit[i].transform.position.x,(1024 * MAP.iScale - 501) / 100 ,0);
-                    }
-                } 
-            }else if(MAP.fMapY > 12288-500/MAP.iScale){
-                MAP.fMapY=12288-501/MAP.iScale;                                   
-                for(int i=0;i<4;i++){
-                    if(MAP.iMapUnit[i] != 999){
-                        MAP.go_mapUnit[i].transform.position = new Vector3(MAP.go_mapUnit[i].transform.position.x, - ((1024 * MAP.iScale - 501)) / 100 ,0);
-                    }
-                }                    
-            }
             // Called after every drag step so tiles entering view are loaded at once.
             MAP.MapRefresh();
         }

@@ -27,6 +27,25 @@ public class MAP : MonoBehaviour{
         }else if(fMapX > 16384){                        
             fMapX = fMapX - 16384;
         }                                        
+        // Vertical pan does not wrap: after a drag or a zoom, fMapY is held 501 scaled pixels inside the map's bottom and
+        // top edges and the tiles are snapped so the edge row stays put.
+        if(fMapY < 500/iScale){                                  
+            fMapY=501/iScale;                                  
+            for(int i=0;i<4;i++){
+                if(iMapUnit[i] != 999){
+                    // Puts the tile centre 1024*iScale - 501 pixels above the view centre,
+                    // i.e. the map's bottom edge just under the view.
+                    go_mapUnit[i].transform.position = new Vector3(go_mapUnit[i].transform.position.x,(1024 * iScale - 501) / 100 ,0);
+                }
+            } 
+        }else if(fMapY > 12288-500/iScale){
+            fMapY=12288-501/iScale;                                   
+            for(int i=0;i<4;i++){
+                if(iMapUnit[i] != 999){
+                    go_mapUnit[i].transform.position = new Vector3(go_mapUnit[i].transform.position.x, - ((1024 * iScale - 501)) / 100 ,0);
+                }
+            }                    
+        }
         // Near the left edge the left tiles come from the row's far end: iLSide adds 7 to the
         // column, e.g. column 0 becomes column 7.
         if(fMapX*iScale < iW ){                         

@@ -56,6 +56,15 @@ public class MapTests : GameTest
         Run("press MAP.IniMapPosPlayer");
         Assert.Equal(new[] { x, y, 3 }, new[] { map.fMapX, map.fMapY, map.iScale });
 
+        Sql("UPDATE Map SET y_axis=12000 WHERE CityID=" + capital);
+        foreach (string zoomOut in new[] { "press MAP.MapScale 0", "pinch in" })
+        {
+            Run("press SYS.LoadMain", "drag 960 1000 960 100", zoomOut);
+            map = Scenes.Get<MAP>();
+            Assert.Equal(12288 - 501 / map.iScale, map.fMapY, 3);
+            Assert.All(Enumerable.Range(0, 4).Where(i => map.iMapUnit[i] != 999), i => Assert.Equal(-(1024 * map.iScale - 501) / 100, map.go_mapUnit[i].transform.position.y, 3));
+        }
+
         Sql("UPDATE Map SET x_axis=50,y_axis=200 WHERE CityID=" + capital);
         long army = Army(15, "A", 100, 9000, 9000);
         Run("press SYS.LoadMain", "drag 960 540 1260 840");
