@@ -27,8 +27,8 @@ public class MAP : MonoBehaviour{
         }else if(fMapX > 16384){                        
             fMapX = fMapX - 16384;
         }                                        
-        // Vertical pan does not wrap: after a drag or a zoom, fMapY is held 501 scaled pixels inside the map's bottom and
-        // top edges and the tiles are snapped so the edge row stays put.
+        // Vertical pan does not wrap: after a drag or a zoom, fMapY is held 501 scaled pixels inside
+        // the map's bottom and top edges and the tiles are snapped so the edge row stays put.
         if(fMapY < 500/iScale){                                  
             fMapY=501/iScale;                                  
             for(int i=0;i<4;i++){
